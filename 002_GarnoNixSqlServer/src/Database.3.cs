@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using GarnoNix.Common;
 
 namespace GarnoNix.SqlServer
 {

@@ -261,34 +261,6 @@ namespace GarnoNix.SqlServer
             this.LoadedOn = null;
         }
 
-        /// <summary>
-        /// The live list is returned, so an enumeration still running while a load clears or adds
-        /// schemas throws InvalidOperationException.
-        /// </summary>
-        public IEnumerable<Schema> Schemas
-        {
-            get
-            {
-                return _schemas;
-            }
-        }
-
-        public IEnumerable<SystemType> SystemTypes
-        {
-            get
-            {
-                return _systemTypes;
-            }
-        }
-
-        public IEnumerable<Trigger> Triggers
-        {
-            get
-            {
-                return _triggers;
-            }
-        }
-
         internal int Id { get; set; }
 
         internal void AddSchema(Schema schema)

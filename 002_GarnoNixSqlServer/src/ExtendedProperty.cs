@@ -18,6 +18,19 @@ namespace GarnoNix.SqlServer {
 
 	#endregion
 
+	#region Enums
+
+	/// <summary>
+	/// The sys.extended_properties class codes that the loader tells apart.
+	/// </summary>
+	internal enum Classes {
+	  Column = 1,
+	  Parameter = 2,
+	  Index = 7,
+	}
+
+	#endregion
+
 	#region Properties
 
 	/// <summary>

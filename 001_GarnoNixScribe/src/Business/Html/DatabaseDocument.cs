@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using GarnoNix.SqlServer;
-using GarnoNix.Common;
 
 namespace GarnoNix.Scribe.Business.Html
 {

@@ -236,7 +236,7 @@ namespace GarnoNix.Scribe.Business.Html
         /// </summary>
         protected int ActualMaxLength(int length, SystemType systemType)
         {
-            if (systemType.Category == SystemTypeCategory.Character)
+            if (systemType.Category == SystemTypeCategory.UnicodeCharacterStrings)
             {
                 return length / 2;
             }
@@ -404,17 +404,17 @@ namespace GarnoNix.Scribe.Business.Html
             if (parameter.UserType == null)
             {
                 dataType = parameter.SystemType.Name;
-                if (parameter.SystemType.Category == SystemTypeCategory.ANSI)
+                if (parameter.SystemType.Category == SystemTypeCategory.CharacterStrings)
                 {
                     dataType = dataType + "(" + parameter.Length.ToString() + ")";
                 }
-                else if (parameter.SystemType.Category == SystemTypeCategory.Character)
+                else if (parameter.SystemType.Category == SystemTypeCategory.UnicodeCharacterStrings)
                 {
                     // Character lengths are in bytes, so halve them. A length of 40 prints as
                     // (20).
                     dataType = dataType + "(" + (parameter.Length / 2).ToString() + ")";
                 }
-                else if (parameter.SystemType.Category == SystemTypeCategory.Numeric && (parameter.SystemType.Name == "numeric" || parameter.SystemType.Name == "decimal"))
+                else if (parameter.SystemType.Category == SystemTypeCategory.ExactNumerics && (parameter.SystemType.Name == "numeric" || parameter.SystemType.Name == "decimal"))
                 {
                     // Only numeric and decimal show precision and scale. Other numeric types print
                     // their name alone.
@@ -424,15 +424,15 @@ namespace GarnoNix.Scribe.Business.Html
             else
             {
                 dataType = parameter.UserType.Name;
-                if (parameter.UserType.SystemType.Category == SystemTypeCategory.ANSI)
+                if (parameter.UserType.SystemType.Category == SystemTypeCategory.CharacterStrings)
                 {
                     dataType = dataType + " (" + parameter.UserType.SystemType.Name + "(" + parameter.Length.ToString() + "))";
                 }
-                else if (parameter.UserType.SystemType.Category == SystemTypeCategory.Character)
+                else if (parameter.UserType.SystemType.Category == SystemTypeCategory.UnicodeCharacterStrings)
                 {
                     dataType = dataType + " (" + parameter.UserType.SystemType.Name + "(" + (parameter.Length / 2).ToString() + "))";
                 }
-                else if (parameter.SystemType.Category == SystemTypeCategory.Numeric && (parameter.SystemType.Name == "numeric" || parameter.SystemType.Name == "decimal"))
+                else if (parameter.SystemType.Category == SystemTypeCategory.ExactNumerics && (parameter.SystemType.Name == "numeric" || parameter.SystemType.Name == "decimal"))
                 {
                     dataType = dataType + " (" + parameter.UserType.SystemType.Name + "(" + parameter.Precision.ToString() + "," + parameter.Scale.ToString() + "))";
                 }
@@ -453,15 +453,15 @@ namespace GarnoNix.Scribe.Business.Html
             if (column.UserType == null)
             {
                 dataType = column.SystemType.Name;
-                if (column.SystemType.Category == SystemTypeCategory.ANSI)
+                if (column.SystemType.Category == SystemTypeCategory.CharacterStrings)
                 {
                     dataType = dataType + "(" + column.MaxLength.ToString() + ")";
                 }
-                else if (column.SystemType.Category == SystemTypeCategory.Character)
+                else if (column.SystemType.Category == SystemTypeCategory.UnicodeCharacterStrings)
                 {
                     dataType = dataType + "(" + (column.MaxLength / 2).ToString() + ")";
                 }
-                else if (column.SystemType.Category == SystemTypeCategory.Numeric && (column.SystemType.Name == "numeric" || column.SystemType.Name == "decimal"))
+                else if (column.SystemType.Category == SystemTypeCategory.ExactNumerics && (column.SystemType.Name == "numeric" || column.SystemType.Name == "decimal"))
                 {
                     dataType = dataType + "(" + column.Precision.ToString() + "," + column.Scale.ToString() + ")";
                 }
@@ -469,15 +469,15 @@ namespace GarnoNix.Scribe.Business.Html
             else
             {
                 dataType = column.UserType.Name;
-                if (column.UserType.SystemType.Category == SystemTypeCategory.ANSI)
+                if (column.UserType.SystemType.Category == SystemTypeCategory.CharacterStrings)
                 {
                     dataType = dataType + " (" + column.UserType.SystemType.Name + "(" + column.MaxLength.ToString() + "))";
                 }
-                else if (column.UserType.SystemType.Category == SystemTypeCategory.Character)
+                else if (column.UserType.SystemType.Category == SystemTypeCategory.UnicodeCharacterStrings)
                 {
                     dataType = dataType + " (" + column.UserType.SystemType.Name + "(" + (column.MaxLength / 2).ToString() + "))";
                 }
-                else if (column.SystemType.Category == SystemTypeCategory.Numeric && (column.SystemType.Name == "numeric" || column.SystemType.Name == "decimal"))
+                else if (column.SystemType.Category == SystemTypeCategory.ExactNumerics && (column.SystemType.Name == "numeric" || column.SystemType.Name == "decimal"))
                 {
                     dataType = dataType + " (" + column.UserType.SystemType.Name + "(" + column.Precision.ToString() + "," + column.Scale.ToString() + "))";
                 }

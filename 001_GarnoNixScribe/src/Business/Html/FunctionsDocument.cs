@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Text;
-using GarnoNix.Common.IO;
 using GarnoNix.SqlServer;
 
 namespace GarnoNix.Scribe.Business.Html

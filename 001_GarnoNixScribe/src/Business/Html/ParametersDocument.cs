@@ -3,7 +3,6 @@ using System.Data;
 using System.Linq;
 using System.Net;
 using System.Text;
-using GarnoNix.Common.IO;
 using GarnoNix.SqlServer;
 
 namespace GarnoNix.Scribe.Business.Html

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Net;
 using System.Text;
-using GarnoNix.Common.IO;
 using GarnoNix.SqlServer;
 
 namespace GarnoNix.Scribe.Business.Html

@@ -57,7 +57,7 @@ namespace GarnoNix.Scribe.Business.Html
 				// that does not exist.
 				string temp = @"<h2 id=""topNav"">Location: <a href=""http://index.html"">" + RootServer.Name + "</a> . ";
 				temp		+= @"<a href=""http://index." + RootDatabase.Name + @".html"">" + ScrubHtml(RootDatabase.Name) + "</a> . ";
-				if (Document.FilterPreferences.ShowSchemasPage)
+				if (FilterPreferences.ShowSchemasPage)
 					temp += @"<a href=""http://index." + RootDatabase.Name + @".schemas.html"">" + ScrubHtml(_table.Schema.Name) + "</a> . ";
 				else
 					temp += ScrubHtml(_table.Schema.Name) + " . ";
@@ -105,7 +105,7 @@ namespace GarnoNix.Scribe.Business.Html
 				AddBodyLine("<tr><th>Property</th><th>Value</th></tr>");
 				AddBodyLine(@"<colgroup><col class=""propertyColumn"" /><col class=""valueColumn"" /></colgroup>");
 				AddBodyLine(AddProperty("Name", _table.Name));
-				if (Document.FilterPreferences.ShowSchemasPage)
+				if (FilterPreferences.ShowSchemasPage)
 					AddBodyLine(AddProperty("Schema", @"<a href=""http://index." + RootDatabase.Name + @".schemas.html"">" + ScrubHtml(_table.Schema.Name) + "</a>"));
 				else
 					AddBodyLine(AddProperty("Schema", ScrubHtml(_table.Schema.Name)));
@@ -179,7 +179,7 @@ namespace GarnoNix.Scribe.Business.Html
 						html = @"<tr>";
 					evenRow = !evenRow;
 					// The trigger name becomes a link only when trigger pages are generated.
-					if (Document.FilterPreferences.ShowTriggersPage)
+					if (FilterPreferences.ShowTriggersPage)
 						html += @"<td><a href=""http://index." + RootDatabase.Name + "." + trigger.Table.Schema.Name + "." + trigger.Table.Name + ".trigger." + trigger.Name + @".html"">" + ScrubHtml(trigger.Name) + "</a></td>";
 					else
 						html += "<td>" + ScrubHtml(trigger.Name) + "</td>";
@@ -211,7 +211,7 @@ namespace GarnoNix.Scribe.Business.Html
 					else
 						html += "<tr>";
 					evenRow = !evenRow;
-					if (Document.FilterPreferences.ShowIndexesPage)
+					if (FilterPreferences.ShowIndexesPage)
 						html += @"<td><a href=""http://index." + RootDatabase.Name + "." + index.Table.Schema.Name + "." + index.Table.Name + ".index." + index.Name + @".html"">" + ScrubHtml(index.Name) + "</a></td>";
 					else
 						html += "<td>" + ScrubHtml(index.Name) + "</td>";

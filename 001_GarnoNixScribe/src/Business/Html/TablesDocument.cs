@@ -58,7 +58,7 @@ namespace GarnoNix.Scribe.Business.Html
                 foreach (var schema in SchemaList)
                 {
                     //Get a list of the tables in the current schema.
-                    var tableList = schema.Tables.Where(table => table.Type == DatabaseObjectType.Table)
+                    var tableList = schema.Tables.Where(table => table.Type == DatabaseObjectType.UserTable)
                         .OrderBy(table => table.Name);
 
                     // Schemas with no objects of type Table get no heading or section at all.

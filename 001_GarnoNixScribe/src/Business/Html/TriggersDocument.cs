@@ -153,7 +153,7 @@ namespace GarnoNix.Scribe.Business.Html
 
 					newLine = "<td>";
 					//check if its neccessary to create link to table page
-					if (GarnoNix.Scribe.Business.Html.FilterPreferences.ShowTablesPage)
+					if (GarnoNix.Scribe.Business.FilterPreferences.ShowTablesPage)
 					{
                         newLine += "<a href=\"http://" + WebUtility.HtmlEncode("index." + this.RootDatabase.Name + "." + trigger.Table.Schema.Name + ".table." + trigger.Table.Name + ".html") + "\">" + this.ScrubHtml(trigger.Table.Schema.Name) + "." + this.ScrubHtml(trigger.Table.Name) + "</a>";
 					}

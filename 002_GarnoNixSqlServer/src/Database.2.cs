@@ -134,7 +134,8 @@ namespace GarnoNix.SqlServer
                 table = _schemas.SelectMany(schema => schema.Tables, (schema, tbl) => new { schema, tbl }).Where(t => t.tbl.Id == Convert.ToInt32(reader["parent_obj"])).Select(t => t.tbl).SingleOrDefault();
                 if (table != null)
                 {
-                    index = table.Indexes.Where(index2 => index2.Id == Convert.ToInt32(reader["uid"])).SingleOrDefault();
+                    // The key's index carries the constraint's name.
+                    index = table.Indexes.Where(index2 => index2.Name == Convert.ToString(reader["name"])).SingleOrDefault();
                     //PRIMARY KEY
                     if (index != null)
                     {
@@ -391,7 +392,7 @@ namespace GarnoNix.SqlServer
         /// <summary>
         /// Is true when properties besides Name and Description are loaded with real data.
         /// </summary>
-        public bool IsInformationLoaded { get; private set; }
+        public bool IsInformationLoaded { get; internal set; }
         /// <summary>
         /// The name of the database.
         /// </summary>

@@ -110,9 +110,9 @@ namespace GarnoNix.SqlServer
                     // A null Table means the index was attached to a view, so the column is looked
                     // up on that view.
                     if (parentIndex.Table != null)
-                        tempindexcol.Column = Schemas.SelectMany(schema => schema.Tables, (schema, table) => new { schema, table }).Where(t => t.table.Id == Convert.ToInt32(reader["object_id"])).SelectMany(t => t.table.Columns, (t, column) => new { t, column }).Where(t => t.column.Id == Convert.ToInt32(reader["index_column_id"])).Select(t => t.column).SingleOrDefault();
+                        tempindexcol.Column = Schemas.SelectMany(schema => schema.Tables, (schema, table) => new { schema, table }).Where(t => t.table.Id == Convert.ToInt32(reader["object_id"])).SelectMany(t => t.table.Columns, (t, column) => new { t, column }).Where(t => t.column.Id == Convert.ToInt32(reader["column_id"])).Select(t => t.column).SingleOrDefault();
                     else
-                        tempindexcol.Column = Schemas.SelectMany(schema => schema.Views, (schema, view) => new { schema, view }).Where(t => t.view.Id == Convert.ToInt32(reader["object_id"])).SelectMany(t => t.view.Columns, (t, column) => new { t, column }).Where(t => t.column.Id == Convert.ToInt32(reader["index_column_id"])).Select(t => t.column).SingleOrDefault();
+                        tempindexcol.Column = Schemas.SelectMany(schema => schema.Views, (schema, view) => new { schema, view }).Where(t => t.view.Id == Convert.ToInt32(reader["object_id"])).SelectMany(t => t.view.Columns, (t, column) => new { t, column }).Where(t => t.column.Id == Convert.ToInt32(reader["column_id"])).Select(t => t.column).SingleOrDefault();
 
                     // A column that cannot be resolved is not added, so an index can end up with
                     // fewer columns than the catalog lists.

@@ -27,6 +27,7 @@ namespace GarnoNix.SqlServer {
 		}
 		public Server(string fileName) {
 			InstanceId = Guid.NewGuid();
+			LoadFromXml(fileName);
 		}
 
 		public DateTime LoadedOn {
@@ -47,8 +48,170 @@ namespace GarnoNix.SqlServer {
 			xml.Close();
 		}
 
+		/// <summary>
+		/// Reads back what SaveToXml wrote: the server, its loaded databases with their system
+		/// types, and their schemas with user types, tables, primary keys and views. Values are
+		/// parsed with the current culture, as the writer formatted them.
+		/// </summary>
 		public void LoadFromXml(string fileName) {
+			XmlDocument document = new XmlDocument();
+			document.Load(fileName);
+			XmlElement server = document.DocumentElement;
+			InstanceId = new Guid(server.GetAttribute("instanceId"));
+			Name = server.GetAttribute("name");
+			Version = server.GetAttribute("version");
+			RemoveDatabases(null);
+			foreach (XmlElement element in server.SelectNodes("database")) {
+				AddDatabase(ReadDatabaseXml(element));
+			}
+		}
 
+		private Database ReadDatabaseXml(XmlElement e) {
+			Database db = new Database(this);
+			db.InstanceId = new Guid(e.GetAttribute("instanceId"));
+			db.Name = e.GetAttribute("name");
+			db.SourceDatabaseId = e.GetAttribute("sourceDatabaseId") == "" ? (int?)null : XmlInt(e, "sourceDatabaseId");
+			db.Owner = e.GetAttribute("owner");
+			db.CreateDate = DateTime.Parse(e.GetAttribute("createDate"));
+			db.CompatibilityLevel = XmlInt(e, "compatibilityLevel");
+			db.CollationName = e.GetAttribute("collationName");
+			db.UserAccess = XmlInt(e, "userAccess");
+			db.UserAccessDescription = e.GetAttribute("userAccessDescription");
+			db.IsReadOnly = XmlBool(e, "isReadOnly");
+			db.IsAutoCloseOn = XmlBool(e, "isAutoCloseOn");
+			db.IsAutoShrinkOn = XmlBool(e, "isAutoShrinkOn");
+			db.State = XmlInt(e, "state");
+			db.StateDescription = e.GetAttribute("stateDescription");
+			db.IsInStandby = XmlBool(e, "isInStandby");
+			db.IsCleanlyShutdown = XmlBool(e, "isCleanlyShutdown");
+			db.IsSupplementalLoggingEnabled = XmlBool(e, "isSupplementalLoggingEnabled");
+			db.SnapshotIsolationState = XmlInt(e, "snapshotIsolationState");
+			db.SnapshotIsolationStateDescription = e.GetAttribute("snapshotIsolationStateDescription");
+			db.IsReadCommittedSnapshotOn = XmlBool(e, "isReadCommitedSnapshotOn");
+			db.RecoveryModel = XmlInt(e, "recoveryModel");
+			db.RecoveryModelDescription = e.GetAttribute("recoveryModelDescription");
+			db.PageVerifyOption = XmlInt(e, "pageVerifyOption");
+			db.PageVerifyOptionDescription = e.GetAttribute("pageVerifyOptionDescription");
+			db.IsAutoCreateStatsOn = XmlBool(e, "isAutoCreateStatsOn");
+			db.IsAutoUpdateStatsOn = XmlBool(e, "isAutoUpdateStatsOn");
+			db.IsAutoUpdateStatsAsyncOn = XmlBool(e, "isAutoUpdateStatsAsyncOn");
+			db.IsAnsiNullDefaultOn = XmlBool(e, "isAnsiNullDefaultOn");
+			db.IsAnsiNullsOn = XmlBool(e, "isAnsiNullsOn");
+			db.IsAnsiPaddingOn = XmlBool(e, "isAnsiPadding");
+			db.IsAnsiWarningsOn = XmlBool(e, "isAnsiWarningsOn");
+			db.IsArithAbortOn = XmlBool(e, "isArithAbortOn");
+			db.IsConcatNullYieldsNullOn = XmlBool(e, "isConcatNullYieldsNullOn");
+			db.IsNumericRoundAbortOn = XmlBool(e, "isNumericRoundAbortOn");
+			db.IsQuotedIdentifierOn = XmlBool(e, "isQuotedIdentifierOn");
+			db.IsRecursiveTriggersOn = XmlBool(e, "isRecursiveTriggersOn");
+			db.IsCursorCloseOnCommitOn = XmlBool(e, "isCursorCloseOnCommitOn");
+			db.IsLocalCursorDefault = XmlBool(e, "isLocalCursorDefaultOn");
+			db.IsFullTextEnabled = XmlBool(e, "isFullTextEnabled");
+			db.IsTrustWorthyOn = XmlBool(e, "isTrustWorthyOn");
+			db.IsDBChainingOn = XmlBool(e, "isDBChainingOn");
+			db.IsParameterizationForced = XmlBool(e, "isParameterizationForced");
+			db.IsMasterKeyEncryptedByServer = XmlBool(e, "isMasterKeyEncryptedByServer");
+			db.IsPublished = XmlBool(e, "isPublished");
+			db.IsSubscribed = XmlBool(e, "isSubscribed");
+			db.IsMergePublished = XmlBool(e, "isMergePublished");
+			db.IsDistributor = XmlBool(e, "isDistributor");
+			db.IsSyncWithBackup = XmlBool(e, "isSyncWithBackup");
+			db.ServiceBrokerGuid = new Guid(e.GetAttribute("serviceBrokerGuid"));
+			db.IsBrokerEnabled = XmlBool(e, "isBrokerEnabled");
+			db.LogReuseWait = XmlInt(e, "logReuseWait");
+			db.LogReuseWaitDescription = e.GetAttribute("logReuseWaitDescription");
+			db.IsDateCorrelationOn = XmlBool(e, "isDateCorrelationOn");
+			db.DataSpaceUsed = long.Parse(e.GetAttribute("dataSpaceUsed"));
+			db.IndexSpaceUsed = long.Parse(e.GetAttribute("indexSpaceUsed"));
+			db.DataSpaceAvailable = long.Parse(e.GetAttribute("dataSpaceAvailable"));
+			db.Description = e.GetAttribute("description");
+			db.Id = XmlInt(e, "id");
+
+			foreach (XmlElement t in e.SelectNodes("SystemTypes/SystemType")) {
+				SystemType st = new SystemType(db);
+				st.Name = t.GetAttribute("name");
+				st.InstanceId = new Guid(t.GetAttribute("instanceId"));
+				st.Category = (SystemTypeCategory)Enum.Parse(typeof(SystemTypeCategory), t.GetAttribute("category"));
+				st.MaxLength = XmlInt(t, "maxLength");
+				st.Precision = XmlInt(t, "precision");
+				st.Scale = XmlInt(t, "scale");
+				st.CollationName = t.GetAttribute("collationName");
+				st.IsNullable = XmlBool(t, "isNullable");
+				st.Id = XmlInt(t, "id");
+				db.AddSystemType(st);
+			}
+			foreach (XmlElement s in e.SelectNodes("Schemas/Schema")) {
+				db.AddSchema(ReadSchemaXml(db, s));
+			}
+			// Owners are joined once every schema is read; a schema written as its own owner has none.
+			foreach (Schema schema in db.Schemas) {
+				XmlElement s = (XmlElement)e.SelectSingleNode("Schemas/Schema[@instanceId='" + schema.InstanceId + "']");
+				schema.Owner = db.Schemas.Where(owner => owner != schema && owner.InstanceId.ToString() == s.GetAttribute("owner")).SingleOrDefault();
+			}
+			db.IsInformationLoaded = true;
+			return db;
+		}
+
+		private Schema ReadSchemaXml(Database db, XmlElement s) {
+			Schema schema = new Schema(db);
+			schema.InstanceId = new Guid(s.GetAttribute("instanceId"));
+			schema.Name = s.GetAttribute("name");
+			schema.Id = XmlInt(s, "id");
+			foreach (XmlElement u in s.SelectNodes("UserTypes/UserType")) {
+				UserType t = new UserType();
+				t.InstanceId = new Guid(u.GetAttribute("instanceId"));
+				t.Name = u.GetAttribute("name");
+				t.MaxLength = XmlInt(u, "maxLength");
+				t.Precision = XmlInt(u, "precision");
+				t.Scale = XmlInt(u, "scale");
+				t.CollationName = u.GetAttribute("collationName");
+				t.IsNullable = XmlBool(u, "isNullable");
+				t.SystemType = db.SystemTypes.Where(st => st.InstanceId.ToString() == u.GetAttribute("systemType")).Single();
+				t.Id = XmlInt(u, "id");
+				t.Schema = schema;
+				schema.AddUserType(t);
+			}
+			foreach (XmlElement t in s.SelectNodes("Tables/Table")) {
+				Table table = new Table(schema);
+				ReadDatabaseObjectXml(table, t);
+				table.RowCount = long.Parse(t.GetAttribute("rowCount"));
+				table.DataSpaceUsed = long.Parse(t.GetAttribute("dataSpaceUsed"));
+				table.IndexSpaceUsed = long.Parse(t.GetAttribute("indexSpaceUsed"));
+				table.DataSpaceAvailable = long.Parse(t.GetAttribute("dataSpaceAvailable"));
+				XmlElement k = (XmlElement)t.SelectSingleNode("PrimaryKey");
+				if (k != null) {
+					table.PrimaryKey = new PrimaryKey(table);
+					table.PrimaryKey.InstanceId = new Guid(k.GetAttribute("instanceId"));
+					table.PrimaryKey.Name = k.GetAttribute("name");
+					table.PrimaryKey.CreateDate = DateTime.Parse(k.GetAttribute("createDate"));
+					table.PrimaryKey.ModifyDate = DateTime.Parse(k.GetAttribute("modifyDate"));
+					table.PrimaryKey.IsMicrosoftShipped = XmlBool(k, "isMicrosoftShipped");
+					table.PrimaryKey.Id = XmlInt(k, "id");
+				}
+				schema.AddTable(table);
+			}
+			foreach (XmlElement v in s.SelectNodes("Views/View")) {
+				View view = new View(schema);
+				ReadDatabaseObjectXml(view, v);
+				schema.AddView(view);
+			}
+			return schema;
+		}
+
+		private void ReadDatabaseObjectXml(DatabaseObject o, XmlElement e) {
+			o.InstanceId = new Guid(e.GetAttribute("instanceId"));
+			o.Name = e.GetAttribute("name");
+			o.CreateDate = e.GetAttribute("createDate") == "" ? (DateTime?)null : DateTime.Parse(e.GetAttribute("createDate"));
+			o.Type = (DatabaseObjectType)Enum.Parse(typeof(DatabaseObjectType), e.GetAttribute("databaseObjectType"));
+			o.Id = XmlInt(e, "id");
+		}
+
+		private static int XmlInt(XmlElement e, string name) {
+			return int.Parse(e.GetAttribute(name));
+		}
+
+		private static bool XmlBool(XmlElement e, string name) {
+			return bool.Parse(e.GetAttribute(name));
 		}
 
 		private void WriteServerXml() {
@@ -137,11 +300,11 @@ namespace GarnoNix.SqlServer {
 			XmlEol();
 		}
 		private void WriteSystemTypes(Database db) {
-			xml.WriteStartElement("System Types");
+			xml.WriteStartElement("SystemTypes");
 			XmlEol();
 
 			foreach (SystemType st in db.SystemTypes) {
-				xml.WriteStartElement("System Type");
+				xml.WriteStartElement("SystemType");
 				xml.WriteAttributeString("name", st.Name);
 				xml.WriteAttributeString("instanceId", st.InstanceId.ToString());
 				xml.WriteAttributeString("category", st.Category.ToString());
@@ -185,13 +348,13 @@ namespace GarnoNix.SqlServer {
 			XmlEol();
 		}
 		private void WriteUserTypes(Schema schema) {
-			// An empty collection produces no wrapper element, unlike System Types and Schemas,
+			// An empty collection produces no wrapper element, unlike SystemTypes and Schemas,
 			// which always write their tags.
 			if (schema.UserTypes.Count() > 0) {
-				xml.WriteStartElement("User Types");
+				xml.WriteStartElement("UserTypes");
 				XmlEol();
 				foreach (UserType t in schema.UserTypes) {
-					xml.WriteStartElement("User Type");
+					xml.WriteStartElement("UserType");
 					xml.WriteAttributeString("instanceId", t.InstanceId.ToString());
 					xml.WriteAttributeString("name", t.Name);
 					xml.WriteAttributeString("maxLength", t.MaxLength.ToString());
@@ -199,7 +362,7 @@ namespace GarnoNix.SqlServer {
 					xml.WriteAttributeString("scale", t.Scale.ToString());
 					xml.WriteAttributeString("collationName", t.CollationName);
 					xml.WriteAttributeString("isNullable", t.IsNullable.ToString());
-					// Refers to the System Type element with the same instanceId. The user type's
+					// Refers to the SystemType element with the same instanceId. The user type's
 					// SystemType must be set, or this line throws.
 					xml.WriteAttributeString("systemType", t.SystemType.InstanceId.ToString());
 					xml.WriteAttributeString("id", t.Id.ToString());
@@ -239,7 +402,7 @@ namespace GarnoNix.SqlServer {
 		}
 
 		private void WritePrimaryKey(Table table) {
-			xml.WriteStartElement("Primary Key");
+			xml.WriteStartElement("PrimaryKey");
 			xml.WriteAttributeString("instanceId", table.PrimaryKey.InstanceId.ToString());
 			xml.WriteAttributeString("name", table.PrimaryKey.Name);
 			xml.WriteAttributeString("index", "");
@@ -251,7 +414,22 @@ namespace GarnoNix.SqlServer {
 			XmlEol();
 		}
 		private void WriteViews(Schema schema) {
-
+			if (schema.Views.Count() > 0) {
+				xml.WriteStartElement("Views");
+				XmlEol();
+				foreach (View view in schema.Views) {
+					xml.WriteStartElement("View");
+					xml.WriteAttributeString("instanceId", view.InstanceId.ToString());
+					xml.WriteAttributeString("name", view.Name);
+					xml.WriteAttributeString("createDate", view.CreateDate.ToString());
+					xml.WriteAttributeString("databaseObjectType", view.Type.ToString());
+					xml.WriteAttributeString("id", view.Id.ToString());
+					xml.WriteEndElement();
+					XmlEol();
+				}
+				xml.WriteEndElement();
+				XmlEol();
+			}
 		}
 
 		/// <summary>

@@ -355,7 +355,7 @@ sealed class Session : IDisposable
     string ListExtendedProperties(string argumentText)
     {
         List<object> arguments = Arguments(argumentText);
-        string table = $"\"#fn_listextendedproperty{_functionTables.Count}\"";
+        string table = $"temp.fn_listextendedproperty{_functionTables.Count}";
         _functionTables.Add(table);
         NonQuery($"CREATE TEMP TABLE {table} (objtype sysname, objname sysname, name sysname, value sql_variant)");
         int deepest = arguments[5] != null ? 2 : arguments[3] != null ? 1 : arguments[1] != null ? 0 : -1;

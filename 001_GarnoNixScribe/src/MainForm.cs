@@ -257,10 +257,18 @@ namespace GarnoNix.Scribe
             e.Cancel = FollowLink(e.Url);
         }
 
+        /// <summary>
+        /// The pages that Generate Documentation writes: the server's and the checked databases'.
+        /// </summary>
+        internal List<Page> DocumentedPages()
+        {
+            return Pages.Where(page => page.htmlDocument.ShouldDocument).ToList();
+        }
+
         private void mnuGenerate_Click(object sender, EventArgs e)
         {
             OutputForm outputForm = new OutputForm();
-            outputForm.Pages = Pages.Where(page => page.htmlDocument.ShouldDocument).ToList();
+            outputForm.Pages = DocumentedPages();
             outputForm.ShowDialog(this);
         }
 
@@ -300,10 +308,18 @@ namespace GarnoNix.Scribe
                 if (colorDialog.ShowDialog(this) == DialogResult.OK)
                 {
                     setColor(colorDialog.Color);
-                    InvalidatePages(null);
-                    ShowPage(tvwPages.SelectedNode);
+                    ApplyColors();
                 }
             }
+        }
+
+        /// <summary>
+        /// Rebuilds the pages in the current colours and redraws the shown one.
+        /// </summary>
+        internal void ApplyColors()
+        {
+            InvalidatePages(null);
+            ShowPage(tvwPages.SelectedNode);
         }
 
         private void mnuDefaultColor_Click(object sender, EventArgs e)

@@ -62,11 +62,12 @@ namespace GarnoNix.Scribe
                     //save the resource images as .jpg files in their directory
 
                     ResourceManager resMgr = Properties.Resources.ResourceManager;
+                    // Saved through a file stream, which takes the folder path as the other files do.
                     Image img = (Image)resMgr.GetObject("plus");
-                    img.Save(outFolder + @"plus.jpg", ImageFormat.Jpeg);
+                    using (FileStream stream = File.Create(outFolder + @"plus.jpg")) img.Save(stream, ImageFormat.Jpeg);
 
                     img = (Image)resMgr.GetObject("minus");
-                    img.Save(outFolder + @"minus.jpg", ImageFormat.Jpeg);
+                    using (FileStream stream = File.Create(outFolder + @"minus.jpg")) img.Save(stream, ImageFormat.Jpeg);
 
 
                     //write each html object to its file

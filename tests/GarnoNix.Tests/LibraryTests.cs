@@ -137,6 +137,8 @@ namespace GarnoNix.Tests
         public void MissingDatabaseFailsItsLoad()
         {
             Server server = ConnectedServer();
+            // SqlClient otherwise retries a login refused with 4060 for ten seconds.
+            server.ConnectionStringBuilder.ConnectRetryCount = 0;
             Database sales = server.Databases.Single(db => db.Name == "Sales");
             sales.Name = "Gone";
 

@@ -109,7 +109,8 @@ namespace GarnoNix.Scribe.Business.Html
                     outputLine += "</td>";
                     line.Append(outputLine);
                     outputLine = "<td>";
-                    outputLine += "<a href=\"http://index." + RootDatabase.Name + "." + column.Table.Schema.Name
+                    // Like the table cell, the column links to the table page only when that page is generated.
+                    outputLine += !FilterPreferences.ShowTablesPage ? ScrubHtml(column.Name) : "<a href=\"http://index." + RootDatabase.Name + "." + column.Table.Schema.Name
                         + ".table." + column.Table.Name + ".html\">"
                         + ScrubHtml(column.Name) + "</a>";
                     outputLine += "</td>"; 

@@ -295,7 +295,7 @@ namespace GarnoNix.Scribe.Business.Html
 					// below.
 					foreach (ForeignKeyColumns foreignKeyColumn in foreignKey.Columns)
 					{
-						html += @"<a href=""http://index." + RootDatabase.Name + "." + foreignKey.Table.Schema.Name + ".table." + foreignKeyColumn.ReferenceColumn.Table.Name + @".html"">";
+						html += @"<a href=""http://index." + RootDatabase.Name + "." + foreignKeyColumn.ReferenceColumn.Table.Schema.Name + ".table." + foreignKeyColumn.ReferenceColumn.Table.Name + @".html"">";
 						html += ScrubHtml(foreignKeyColumn.ReferenceColumn.Table.Name) + "." + ScrubHtml(foreignKeyColumn.ReferenceColumn.Name) + "</a>, ";
 					}
 					if (html.Substring(html.Length - 2, 2) == ", ")

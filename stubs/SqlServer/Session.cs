@@ -322,7 +322,7 @@ sealed class Session : IDisposable
             database.Columns.AddRange(new[] { Text("database_name"), Text("database_size"), Text("unallocated space") });
             database.Rows.Add(new object[] { Database, Megabytes(size), Megabytes(size - Pages(pages[1])) });
             result.Columns.AddRange(new[] { Text("reserved"), Text("data"), Text("index_size"), Text("unused") });
-            result.Rows.Add(new object[] { Kilobytes(Pages(pages[1])), Kilobytes(Pages(pages[3])), Kilobytes(Pages(pages[2]) - Pages(pages[3])), Kilobytes(Pages(pages[1]) - Pages(pages[2])) });
+            result.Rows.Add(Sizes(pages));
             return new List<ResultSet> { database, result };
         }
 
@@ -337,9 +337,13 @@ sealed class Session : IDisposable
             throw new SqlError(15009, 16, $"The object '{objectName}' does not exist in database '{Database}' or is invalid for this operation.");
         pages = Query(sums + (catalogViews ? " WHERE object_id = @id" : " WHERE id = @id"), ("@id", id.Rows[0][0])).Rows[0];
         result.Columns.AddRange(new[] { Text("name"), Text("rows"), Text("reserved"), Text("data"), Text("index_size"), Text("unused") });
-        result.Rows.Add(new object[] { name, Pages(pages[0]).ToString(), Kilobytes(Pages(pages[1])), Kilobytes(Pages(pages[3])), Kilobytes(Pages(pages[2]) - Pages(pages[3])), Kilobytes(Pages(pages[1]) - Pages(pages[2])) });
+        result.Rows.Add(new object[] { name, Pages(pages[0]).ToString() }.Concat(Sizes(pages)).ToArray());
         return new List<ResultSet> { result };
     }
+
+    /// <summary>reserved, data, index_size and unused from the sums of rows, reserved, used and data pages.</summary>
+    static object[] Sizes(object[] pages) =>
+        new object[] { Kilobytes(Pages(pages[1])), Kilobytes(Pages(pages[3])), Kilobytes(Pages(pages[2]) - Pages(pages[3])), Kilobytes(Pages(pages[1]) - Pages(pages[2])) };
 
     static long Pages(object value) => value is DBNull || value == null ? 0 : Convert.ToInt64(value);
     static string Kilobytes(long pages) => (pages * 8) + " KB";

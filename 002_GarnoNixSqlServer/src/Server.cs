@@ -286,7 +286,7 @@ namespace GarnoNix.SqlServer {
 			xml.WriteAttributeString("serviceBrokerGuid", db.ServiceBrokerGuid.ToString());
 			xml.WriteAttributeString("isBrokerEnabled", db.IsBrokerEnabled.ToString());
 			xml.WriteAttributeString("logReuseWait", db.LogReuseWait.ToString());
-			xml.WriteAttributeString("logReuseWaitDescription", db.LogReuseWaitDescription.ToString());
+			xml.WriteAttributeString("logReuseWaitDescription", db.LogReuseWaitDescription);
 			xml.WriteAttributeString("isDateCorrelationOn", db.IsDateCorrelationOn.ToString());
 			xml.WriteAttributeString("dataSpaceUsed", db.DataSpaceUsed.ToString());
 			xml.WriteAttributeString("indexSpaceUsed", db.IndexSpaceUsed.ToString());

@@ -176,6 +176,23 @@ namespace GarnoNix.Tests
             Assert.Equal("PK_Customer", customer.PrimaryKey.Name);
             Assert.Equal(DatabaseObjectType.UserView, dbo.Views.Single().Type);
             Assert.Equal("Order", sales.Schemas.Single(s => s.Name == "Sales").Tables.Single().Name);
+
+            // A 2000 catalog, whose database list leaves the 2005 descriptions unset.
+            using (StandIn standIn = new StandIn(StandIn.TestData("sql2000")))
+            {
+                server = new Server(standIn.Builder());
+                server.Connect();
+                server.LoadDatabaseList();
+                server.Databases.Single().LoadDatabaseInformation();
+                server.SaveToXml(fileName);
+            }
+            Database shop = new Server(fileName).Databases.Single();
+            Assert.Equal("Shop", shop.Name);
+            Assert.Equal(new[] { "public", "dbo", "guest", "sales" }, shop.Schemas.Select(s => s.Name));
+            Assert.All(shop.Schemas, s => Assert.Null(s.Owner));
+            Assert.Equal("PK_Product", shop.Schemas.Single(s => s.Name == "dbo").Tables.Single().PrimaryKey.Name);
+            Assert.Equal("PK_Orders", shop.Schemas.Single(s => s.Name == "sales").Tables.Single().PrimaryKey.Name);
+            Assert.Equal("vProducts", shop.Schemas.Single(s => s.Name == "dbo").Views.Single().Name);
         }
 
         [Fact]

@@ -85,9 +85,12 @@ namespace GarnoNix.Scribe
                     {
 
                         // This assumes one of the pages is written as index.html. Starting a file
-                        // path opens it with its associated program.
+                        // path opens it with its associated program; Mono starts no such program,
+                        // so on Linux xdg-open is handed the path with the file system's slashes.
                         string homePage = _outputFolder + "index.html";
-                        ProcessStartInfo psi = new ProcessStartInfo(homePage);
+                        ProcessStartInfo psi = Environment.OSVersion.Platform == PlatformID.Unix
+                            ? new ProcessStartInfo("xdg-open", "\"" + homePage.Replace('\\', '/') + "\"") { UseShellExecute = false }
+                            : new ProcessStartInfo(homePage);
                         Process.Start(psi);
                     }
                     // The form closes only on success. After a failure the images folder may

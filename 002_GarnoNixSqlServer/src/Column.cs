@@ -102,6 +102,11 @@ namespace GarnoNix.SqlServer {
 	public bool IsPrimaryKey { get; internal set; }
 
 	/// <summary>
+	/// True if the server numbers this column's values itself (an IDENTITY column); otherwise false.
+	/// </summary>
+	public bool IsIdentity { get; internal set; }
+
+	/// <summary>
 	/// True if this column may contain a null value; otherwise false.
 	/// </summary>
 	public bool IsNullable { get; internal set; }

@@ -100,7 +100,7 @@ namespace GarnoNix.SqlServer
                         i.AddColumn(indexColumn);
                         // keyno is the column's position within the index key.
                         indexColumn.Order = Convert.ToInt32(reader["keyno"]);
-                        indexColumn.IsIncluded = true;
+                        indexColumn.IsIncluded = false;
                         // Indexkey_Property can return NULL, and the coalesce in the query turns
                         // that into 0, read here as ascending.
                         indexColumn.IsDescending = Convert.ToBoolean(reader["IsDescending"]);
@@ -146,6 +146,10 @@ namespace GarnoNix.SqlServer
                         // The index and the key refer to each other, so both directions are set
                         // here.
                         index.PrimaryKey = table.PrimaryKey;
+                        foreach (IndexColumn indexColumn in index.IndexColumns)
+                        {
+                            indexColumn.Column.IsPrimaryKey = true;
+                        }
                         table.PrimaryKey.Id = Convert.ToInt32(reader["id"]);
                         table.PrimaryKey.Name = Convert.ToString(reader["name"]);
                         table.PrimaryKey.CreateDate = Convert.ToDateTime(reader["crdate"]);
@@ -158,8 +162,8 @@ namespace GarnoNix.SqlServer
         }
         /// <summary>
         /// Each sysforeignkeys row is one column pair, joined to sysobjects for the constraint and
-        /// for both tables. Each row here builds its own ForeignKey holding that single pair.
-        /// Tables must already be loaded.
+        /// for both tables. The first row of a constraint builds its ForeignKey, and each row adds
+        /// its pair to it. Tables must already be loaded.
         /// </summary>
         private void Load2000_ForeignKeys()
         {
@@ -194,10 +198,14 @@ namespace GarnoNix.SqlServer
                 sourceTable = _schemas.SelectMany(schema => schema.Tables, (schema, table) => new { schema, table }).Where(t => t.table.Id == Convert.ToInt32(reader["SourceTableId"])).Select(t => t.table).SingleOrDefault();
                 if (sourceTable != null)
                 {
-                    foreignKey = new ForeignKey(sourceTable);
-                    sourceTable.AddForeignKey(foreignKey);
-                    foreignKey.Name = Convert.ToString(reader["ForeignKeyName"]);
-                    foreignKey.Id = Convert.ToInt32(reader["ForeignKeyId"]);
+                    foreignKey = sourceTable.ForeignKeys.Where(key => key.Id == Convert.ToInt32(reader["ForeignKeyId"])).SingleOrDefault();
+                    if (foreignKey == null)
+                    {
+                        foreignKey = new ForeignKey(sourceTable);
+                        sourceTable.AddForeignKey(foreignKey);
+                        foreignKey.Name = Convert.ToString(reader["ForeignKeyName"]);
+                        foreignKey.Id = Convert.ToInt32(reader["ForeignKeyId"]);
+                    }
 
                     sourceColumn = sourceTable.Columns.Where(column => column.Id == Convert.ToInt32(reader["SourceColumnId"])).SingleOrDefault();
                     // Searched across all schemas because the referenced table can belong to
@@ -333,8 +341,11 @@ namespace GarnoNix.SqlServer
             }
             // Substring(6) removes the leading "UNION " from the first clause, so "UNION SELECT 1
             // ... UNION SELECT 2 ..." becomes "SELECT 1 ... UNION SELECT 2 ...". When no loaded
-            // table has any column, strSQL is still empty and Substring(6) throws
-            // ArgumentOutOfRangeException, so this pass needs at least one loaded column.
+            // table has any column, strSQL is still empty and there is nothing to query.
+            if (strSQL == "")
+            {
+                return;
+            }
             strSQL = strSQL.Substring(6);
             reader = Server.GetDataReader(strSQL);
             while (reader.Read())

@@ -154,6 +154,10 @@ namespace GarnoNix.SqlServer
                         // other.
                         pkIndex.PrimaryKey = tempTable.PrimaryKey;
                         tempTable.PrimaryKey.Index = pkIndex;
+                        foreach (IndexColumn indexColumn in pkIndex.IndexColumns)
+                        {
+                            indexColumn.Column.IsPrimaryKey = true;
+                        }
                     }
                 }
             }

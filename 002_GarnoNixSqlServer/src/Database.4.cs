@@ -24,8 +24,8 @@ namespace GarnoNix.SqlServer
 					string formula = Convert.ToString(reader["definition"]);
 					formula = formula.Trim();
 					// Strips only parentheses that wrap the whole definition, e.g. "((x>(0)))"
-					// becomes "x>(0)".
-					while (formula.StartsWith("(") && formula.EndsWith(")"))
+					// becomes "x>(0)", while "(x)+(y)" stays as it is.
+					while (IsWrappedInParentheses(formula))
 					{
 						formula = formula.Substring(1, formula.Length - 2);
 					}
@@ -39,6 +39,25 @@ namespace GarnoNix.SqlServer
 				}
 			}
 			reader.Close();
+		}
+
+		/// <summary>
+		/// True when the text's first character is a parenthesis that closes at its last
+		/// character, so that one pair wraps the whole text.
+		/// </summary>
+		private static bool IsWrappedInParentheses(string text)
+		{
+			int depth = 0;
+			for (int i = 0; i < text.Length; i++)
+			{
+				if (text[i] == '(')
+					depth++;
+				else if (text[i] == ')')
+					depth--;
+				if (depth == 0)
+					return i > 0 && i == text.Length - 1;
+			}
+			return false;
 		}
 
 		private void Load2005_Parameters()
@@ -91,8 +110,8 @@ namespace GarnoNix.SqlServer
 					else
 						param.DefaultValue = Convert.ToString(reader["default_value"]);
 
-					// Left null when no type with this id is loaded.
-					param.SystemType = SystemTypes.Where(systemType => systemType.Id == Convert.ToInt32(reader["system_type_id"])).SingleOrDefault();
+					// Matched as in Load2005_Columns. Left null when no type with this id is loaded.
+					param.SystemType = SystemTypes.Where(systemType => systemType.Id == Convert.ToInt32(reader["user_type_id"]) || systemType.Id == Convert.ToInt32(reader["system_type_id"])).SingleOrDefault();
 					param.UserType = Schemas.SelectMany(schema => schema.UserTypes).Where(customType => customType.Id == Convert.ToInt32(reader["user_type_id"])).Select(customType => customType).SingleOrDefault();
 				}
 			}

@@ -412,9 +412,11 @@ namespace GarnoNix.SqlServer
         {
             this._systemTypes.Clear();
 
-            // sysname is excluded because it shares nvarchar's system_type_id. Keeping
-            // system_type_id unique among loaded system types lets the Single lookup in
-            // Load2005_UserTypes and the column type loop find exactly one match.
+            // sysname is excluded because it shares nvarchar's system_type_id. A system type's Id
+            // is its user_type_id, which is unique even where system_type_id is shared, as by
+            // hierarchyid, geometry and geography. It equals system_type_id for every type that
+            // can be the base of a user type, so the Single lookup in Load2005_UserTypes finds
+            // exactly one match.
             string sql = @"select *
                             from sys.types
                             where is_user_defined = 0
@@ -425,7 +427,7 @@ namespace GarnoNix.SqlServer
             {
                 var systemType = new SystemType(this);
                 systemType.Name = Convert.ToString(reader["name"]);
-                systemType.Id = Convert.ToInt32(reader["system_type_id"]);
+                systemType.Id = Convert.ToInt32(reader["user_type_id"]);
                 systemType.MaxLength = Convert.ToInt32(reader["max_length"]);
                 systemType.Precision = Convert.ToInt32(reader["precision"]);
                 systemType.Scale = Convert.ToInt32(reader["scale"]);
@@ -618,13 +620,13 @@ namespace GarnoNix.SqlServer
                 column.Id = Convert.ToInt32(reader["column_id"]);
                 column.IsComputed = Convert.ToBoolean(reader["is_computed"]);
                 column.IsNullable = Convert.ToBoolean(reader["is_nullable"]);
-                column.IsPrimaryKey = Convert.ToBoolean(reader["is_identity"]);
+                column.IsIdentity = Convert.ToBoolean(reader["is_identity"]);
 
-                // The first system type with a matching id wins. If none matches, SystemType stays
-                // null.
+                // A column of a built-in type matches on its user_type_id, and one of a user type
+                // on the base type's system_type_id. If none matches, SystemType stays null.
                 foreach (SystemType systemType in SystemTypes)
                 {
-                    if (systemType.Id == Convert.ToInt32(reader["system_type_id"]))
+                    if (systemType.Id == Convert.ToInt32(reader["user_type_id"]) || systemType.Id == Convert.ToInt32(reader["system_type_id"]))
                     {
                         column.SystemType = systemType;
                         break;
@@ -694,10 +696,11 @@ namespace GarnoNix.SqlServer
                     string definition = Convert.ToString(reader["definition"]);
                     definition = definition.Trim();
                     // sys.default_constraints stores definitions wrapped in parentheses. Each pass
-                    // removes one outer pair while the text both starts with "(" and ends with
-                    // ")". For example, "((0))" becomes "0" and "(getdate())" becomes "getdate()".
-                    // Trimming happens only once, before the loop.
-                    while (definition.StartsWith("(") && definition.EndsWith(")"))
+                    // removes one outer pair while that pair wraps the whole text. For example,
+                    // "((0))" becomes "0" and "(getdate())" becomes "getdate()", while "([a]+[b])"
+                    // keeps "[a]+[b]" and "(1)+(2)" stays as it is. Trimming happens only once,
+                    // before the loop.
+                    while (IsWrappedInParentheses(definition))
                     {
                         definition = definition.Substring(1, definition.Length - 2);
                     }

@@ -183,7 +183,16 @@ namespace GarnoNix.SqlServer
                         schema.AddTable(table);
                         break;
                     case "V":
-                        View view = new View(schema);
+                        // Text longer than one syscomments row goes on in further rows, which add
+                        // to the object that its first row made. The same holds for procedures and
+                        // functions below.
+                        View view = schema.Views.Where(v => v.Id == Convert.ToInt32(reader["id"])).SingleOrDefault();
+                        if (view != null)
+                        {
+                            view.DDL += Convert.ToString(reader["ddl"]);
+                            break;
+                        }
+                        view = new View(schema);
                         view.Name = Convert.ToString(reader["name"]);
                         view.CreateDate = Convert.ToDateTime(reader["crdate"]);
                         view.ModifiedDate = null;
@@ -194,37 +203,43 @@ namespace GarnoNix.SqlServer
                         schema.AddView(view);
                         break;
                     case "P":
-                        StoredProcedure sprocedure = new StoredProcedure(schema);
-                        sprocedure.Name = Convert.ToString(reader["name"]);
-                        sprocedure.CreateDate = Convert.ToDateTime(reader["crdate"]);
-                        sprocedure.ModifiedDate = null;
-                        sprocedure.Id = Convert.ToInt32(reader["id"]);
-                        sprocedure.Type = DatabaseObjectType.StoredProcedure;
-                        schema.AddStoredProcedure(sprocedure);
+                        StoredProcedure sprocedure = schema.StoredProcedures.Where(p => p.Id == Convert.ToInt32(reader["id"])).SingleOrDefault();
+                        if (sprocedure == null)
+                        {
+                            sprocedure = new StoredProcedure(schema);
+                            sprocedure.Name = Convert.ToString(reader["name"]);
+                            sprocedure.CreateDate = Convert.ToDateTime(reader["crdate"]);
+                            sprocedure.ModifiedDate = null;
+                            sprocedure.Id = Convert.ToInt32(reader["id"]);
+                            sprocedure.Type = DatabaseObjectType.StoredProcedure;
+                            schema.AddStoredProcedure(sprocedure);
 
-                        // Every procedure gets an implicit int return value at order 0. It is
-                        // named the same way as the unnamed return row of functions in
-                        // Load2000_ColumnsAndParameters.
-                        Parameter returnValue = new Parameter(sprocedure);
-                        returnValue.Name = "Return Value";
-                        returnValue.DefaultValue = "";
-                        returnValue.IsOutput = true;
-                        returnValue.Order = 0;
+                            // Every procedure gets an implicit int return value at order 0. It is
+                            // named the same way as the unnamed return row of functions in
+                            // Load2000_ColumnsAndParameters.
+                            Parameter returnValue = new Parameter(sprocedure);
+                            returnValue.Name = "Return Value";
+                            returnValue.DefaultValue = "";
+                            returnValue.IsOutput = true;
+                            returnValue.Order = 0;
 
-                        // If no system type is named "int", SystemType is null and the next line
-                        // throws.
-                        returnValue.SystemType = SystemTypes.Where(systemType => systemType.Name == "int").SingleOrDefault();
+                            // If no system type is named "int", SystemType is null and the next line
+                            // throws.
+                            returnValue.SystemType = SystemTypes.Where(systemType => systemType.Name == "int").SingleOrDefault();
 
-                        returnValue.Length = returnValue.SystemType.MaxLength;
-                        returnValue.Precision = returnValue.SystemType.Precision;
-                        returnValue.Scale = returnValue.SystemType.Scale;
+                            returnValue.Length = returnValue.SystemType.MaxLength;
+                            returnValue.Precision = returnValue.SystemType.Precision;
+                            returnValue.Scale = returnValue.SystemType.Scale;
 
-                        sprocedure.AddParameter(returnValue);
+                            sprocedure.AddParameter(returnValue);
+                            sprocedure.DDL = "";
+                        }
 
                         // Split the ddl into code lines.
-                        sprocedure.DDL = Convert.ToString(reader["ddl"]);
+                        sprocedure.DDL += Convert.ToString(reader["ddl"]);
+                        sprocedure.ClearCodeLines();
 
-                        string codeTextSproc = Convert.ToString(reader["ddl"]);
+                        string codeTextSproc = sprocedure.DDL;
 
                         while (codeTextSproc.Contains("\r\n"))
                         {
@@ -232,42 +247,58 @@ namespace GarnoNix.SqlServer
                             codeTextSproc = codeTextSproc.Substring(codeTextSproc.IndexOf("\r\n") + 2);
                             sprocedure.AddCodeLine(codeLine);
                         }
+                        // A last line with no line break after it is a code line too.
+                        if (codeTextSproc != "")
+                        {
+                            sprocedure.AddCodeLine(codeTextSproc);
+                        }
                         break;
                     case "IF":
                     case "FN":
                     case "TF":
-                        Function function = new Function(schema);
-                        schema.AddFunction(function);
-                        function.Name = Convert.ToString(reader["name"]);
-                        function.CreateDate = Convert.ToDateTime(reader["crdate"]);
-                        function.ModifiedDate = null;
-                        function.Id = Convert.ToInt32(reader["id"]);
+                        Function function = schema.Functions.Where(f => f.Id == Convert.ToInt32(reader["id"])).SingleOrDefault();
+                        if (function == null)
+                        {
+                            function = new Function(schema);
+                            schema.AddFunction(function);
+                            function.Name = Convert.ToString(reader["name"]);
+                            function.CreateDate = Convert.ToDateTime(reader["crdate"]);
+                            function.ModifiedDate = null;
+                            function.Id = Convert.ToInt32(reader["id"]);
 
-                        // The raw, untrimmed code is compared here. The two-letter codes have no
-                        // padding, so "FN" and "IF" match, and "TF" falls through to
-                        // MultiStatement.
-                        if (Convert.ToString(reader["type"]) == "FN")
-                        {
-                            function.FunctionType = FunctionType.ScalarFunction;
-                        }
-                        else if (Convert.ToString(reader["type"]) == "IF")
-                        {
-                            function.FunctionType = FunctionType.TableFunction;
-                        }
-                        else
-                        {
-                            function.FunctionType = FunctionType.MultiStatement;
+                            // The raw, untrimmed code is compared here. The two-letter codes have no
+                            // padding, so "FN" and "IF" match, and "TF" falls through to
+                            // MultiStatement.
+                            if (Convert.ToString(reader["type"]) == "FN")
+                            {
+                                function.FunctionType = FunctionType.ScalarFunction;
+                            }
+                            else if (Convert.ToString(reader["type"]) == "IF")
+                            {
+                                function.FunctionType = FunctionType.TableFunction;
+                            }
+                            else
+                            {
+                                function.FunctionType = FunctionType.MultiStatement;
+                            }
+                            function.DDL = "";
                         }
                         // Now read the string ddl into each function.
-                        function.DDL = Convert.ToString(reader["ddl"]);
+                        function.DDL += Convert.ToString(reader["ddl"]);
+                        function.ClearCodeLines();
                         // This is a line that will set the codelines for the function. 
-                        string codeText = Convert.ToString(reader["ddl"]);
+                        string codeText = function.DDL;
 
                         while (codeText.Contains("\r\n"))
                         {
                             string codeLine = codeText.Substring(0, codeText.IndexOf("\r\n"));
                             codeText = codeText.Substring(codeText.IndexOf("\r\n") + 2);
                             function.AddCodeLine(codeLine);
+                        }
+                        // A last line with no line break after it is a code line too.
+                        if (codeText != "")
+                        {
+                            function.AddCodeLine(codeText);
                         }
                         break;
                 }
@@ -363,7 +394,7 @@ namespace GarnoNix.SqlServer
                     column.Id = Convert.ToInt32(reader["colid"]);
                     column.IsComputed = Convert.ToBoolean(reader["iscomputed"]);
                     column.IsNullable = Convert.ToBoolean(reader["isnullable"]);
-                    column.IsPrimaryKey = Convert.ToBoolean(reader["IsIdentity"]);
+                    column.IsIdentity = Convert.ToBoolean(reader["IsIdentity"]);
                     column.SystemType = _systemTypes.Where(systemType => systemType.Id == Convert.ToInt32(reader["xtype"])).SingleOrDefault();
 
                     UserType userType = _schemas.SelectMany(schema => schema.UserTypes, (schema, userType1) => new { schema, userType = userType1 }).Where(@t => @t.userType.Id == Convert.ToInt32(reader["xusertype"])).Select(@t => @t.userType).SingleOrDefault();
@@ -440,10 +471,10 @@ namespace GarnoNix.SqlServer
                         string replaceString = Convert.ToString(reader["formula"]);
                         replaceString = replaceString.Trim();
 
-                        // Strips outer parentheses repeatedly. For example, "((getdate()))"
-                        // becomes "(getdate())" and then "getdate()". The loop ends on an empty
-                        // string, because "" neither starts with "(" nor ends with ")".
-                        while (replaceString.StartsWith("(") && replaceString.EndsWith(")"))
+                        // Strips outer parentheses repeatedly while one pair wraps the whole text.
+                        // For example, "((getdate()))" becomes "(getdate())" and then
+                        // "getdate()", while "([a])+([b])" stays as it is.
+                        while (IsWrappedInParentheses(replaceString))
                         {
                             replaceString = replaceString.Substring(1, replaceString.Length - 2);
                         }
@@ -474,7 +505,7 @@ namespace GarnoNix.SqlServer
 
                         // Same unwrapping as for check constraints. For example, "((0))" becomes
                         // "0".
-                        while (replaceString.StartsWith("(") && replaceString.EndsWith(")"))
+                        while (IsWrappedInParentheses(replaceString))
                         {
                             replaceString = replaceString.Substring(1, replaceString.Length - 2);
                         }
@@ -514,7 +545,13 @@ namespace GarnoNix.SqlServer
                                     .Select(@t => @t.table)
                                     .SingleOrDefault();
 
-                if (table != null)
+                // A body longer than one syscomments row goes on in further rows of the trigger.
+                Trigger earlier = table == null ? null : table.Triggers.Where(t => t.Id == Convert.ToInt32(reader["id"])).SingleOrDefault();
+                if (earlier != null)
+                {
+                    earlier.DDL += Convert.ToString(reader["formula"]);
+                }
+                else if (table != null)
                 {
                     Trigger trigger = new Trigger(table);
                     table.AddTrigger(trigger);

@@ -39,13 +39,16 @@ namespace GarnoNix.SqlServer {
 			// Encoding.Default is the machine's ANSI code page, so the bytes written and the
 			// encoding named in the declaration depend on the machine that saves the file.
 			xml = new XmlTextWriter(fileName, Encoding.Default);
-			xml.WriteStartDocument();
-			XmlEol();
-			WriteServerXml();
-			// WriteEndDocument closes any element still open before the file is closed.
-			xml.WriteEndDocument();
-
-			xml.Close();
+			try {
+				xml.WriteStartDocument();
+				XmlEol();
+				WriteServerXml();
+				// WriteEndDocument closes any element still open before the file is closed.
+				xml.WriteEndDocument();
+			}
+			finally {
+				xml.Close();
+			}
 		}
 
 		/// <summary>
@@ -241,7 +244,7 @@ namespace GarnoNix.SqlServer {
 			// with machine settings. Booleans write "True" or "False".
 			xml.WriteAttributeString("createDate", db.CreateDate.ToString());
 			xml.WriteAttributeString("compatibilityLevel", db.CompatibilityLevel.ToString());
-			xml.WriteAttributeString("collationName", db.CollationName.ToString());
+			xml.WriteAttributeString("collationName", db.CollationName);
 			xml.WriteAttributeString("userAccess", db.UserAccess.ToString());
 			xml.WriteAttributeString("userAccessDescription", db.UserAccessDescription);
 			xml.WriteAttributeString("isReadOnly", db.IsReadOnly.ToString());
@@ -972,10 +975,10 @@ namespace GarnoNix.SqlServer {
 							this.AuditLevel = "None";
 							break;
 						case 1:
-							this.AuditLevel = "Failed logins only";
+							this.AuditLevel = "Successful logins only";
 							break;
 						case 2:
-							this.AuditLevel = "Successful logins only";
+							this.AuditLevel = "Failed logins only";
 							break;
 						case 3:
 							this.AuditLevel = "Both failed and successful logins";

@@ -28,6 +28,11 @@ namespace GarnoNix.SqlServer {
 	internal void AddCodeLine(string codeLine) { this._codeLines.Add(codeLine); }
 
 	/// <summary>
+	/// Empties the code lines, so that they can be split again from the whole text.
+	/// </summary>
+	internal void ClearCodeLines() { this._codeLines.Clear(); }
+
+	/// <summary>
 	/// Adds a parameter definition to the list of parameters that are associated to this stored procedure.
 	/// </summary>
 	internal void AddParameter(Parameter parameter) { this._parameters.Add(parameter); }

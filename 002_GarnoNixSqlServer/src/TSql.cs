@@ -41,10 +41,10 @@ namespace GarnoNix.SqlServer {
 		else if (i < ddl.Length - 1 && ddl.Substring(i, 2) == "--") { // Line comment
 		  string text = ddl.Substring(i, 2);
 		  i += 2;
-		  // Only a CRLF ends a line comment; a bare LF stays inside the comment text.
-		  for (; i < ddl.Length - 1 && ddl.Substring(i, 2) != "\r\n"; i++) { text += ddl.Substring(i, 1); }
+		  // A CRLF or a bare LF ends a line comment.
+		  for (; i < ddl.Length - 1 && ddl.Substring(i, 2) != "\r\n" && ddl.Substring(i, 1) != "\n"; i++) { text += ddl.Substring(i, 1); }
 		  // At end of input the last character is not yet in the text, so it is appended here;
-		  // otherwise i steps back so the CRLF becomes its own token.
+		  // otherwise i steps back so the line break is read next.
 		  if (i + 1 == ddl.Length) {
 			text += ddl.Substring(i, 1);
 		  }

@@ -130,21 +130,22 @@ namespace GarnoNix.SqlServer {
 			}
 			else {;
 			  ddl += column.SystemType.Name + "]";
+			  // A (max) type stores -1 as its length.
 			  if (column.SystemType.Category == SystemTypeCategory.CharacterStrings) {
-				ddl += "(" + column.MaxLength.ToString() + ")";
+				ddl += "(" + (column.MaxLength == -1 ? "max" : column.MaxLength.ToString()) + ")";
 			  }
 			  else if (column.SystemType.Category == SystemTypeCategory.UnicodeCharacterStrings) {
 				// MaxLength is in bytes and Unicode types use two bytes per character, e.g. 100
 				// bytes gives (50).
-				ddl += "(" + (column.MaxLength / 2).ToString() + ")";
+				ddl += "(" + (column.MaxLength == -1 ? "max" : (column.MaxLength / 2).ToString()) + ")";
 			  }
-			  else if (column.SystemType.Category == SystemTypeCategory.ExactNumerics) {
-				// Exact numerics get (precision, scale), e.g. 10 and 2 give (10, 2).
+			  else if (column.SystemType.Name == "numeric" || column.SystemType.Name == "decimal") {
+				// Only numeric and decimal take (precision, scale), e.g. 10 and 2 give (10, 2).
 				ddl += "(" + column.Precision.ToString() + ", " + column.Scale.ToString() + ")";
 			  }
 			}
-			// Any primary-key column is written with IDENTITY(1,1), whatever its type.
-			if (column.IsPrimaryKey) { ddl += " IDENTITY(1,1)"; }
+			// An identity column is written with IDENTITY(1,1).
+			if (column.IsIdentity) { ddl += " IDENTITY(1,1)"; }
 			if (column.IsNullable) { ddl += " NULL"; }
 			else { ddl += " NOT NULL"; }
 			if (column.DefaultValue != null) { ddl += " CONSTRAINT [" + column.DefaultValue.Name
@@ -152,14 +153,12 @@ namespace GarnoNix.SqlServer {
 			ddl += ",\r\n";
 		  }
 		  if (this.PrimaryKey != null) {
-			// Always emitted as CLUSTERED regardless of the index's actual Type.
-			ddl += "    CONSTRAINT [" + this.PrimaryKey.Name + "] PRIMARY KEY CLUSTERED\r\n";
+			ddl += "    CONSTRAINT [" + this.PrimaryKey.Name + "] PRIMARY KEY " + (this.PrimaryKey.Index.Type == IndexType.Clustered ? "CLUSTERED" : "NONCLUSTERED") + "\r\n";
 			ddl += "    (\r\n";
 			// PrimaryKey.Index must be set here, or this throws.
 			foreach (IndexColumn column in this.PrimaryKey.Index.IndexColumns) {
 			  ddl += "        [" + column.Column.Name + "]";
-			  // Descending columns get no keyword, only ascending ones get ASC.
-			  if (!column.IsDescending) { ddl += " ASC"; }
+			  ddl += column.IsDescending ? " DESC" : " ASC";
 			  ddl += ",\r\n";
 			}
 			// Drops the trailing ",\r\n" (3 characters) after the last key column and restores the

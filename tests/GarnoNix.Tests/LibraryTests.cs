@@ -42,7 +42,7 @@ namespace GarnoNix.Tests
             Assert.Equal("Microsoft SQL Server", server.Product);
             Assert.Equal(4, server.NumProcessors);
             Assert.True(server.AllowSqlAuthentication);
-            Assert.Equal("Successful logins only", server.AuditLevel);
+            Assert.Equal("Failed logins only", server.AuditLevel);
             Assert.Equal(4096, server.NetworkPacketSize);
             Assert.Equal(-1, server.QueryWait);
             Assert.Equal(new[] { "Inventory", "Sales" }, server.Databases.Select(db => db.Name));
@@ -63,6 +63,7 @@ namespace GarnoNix.Tests
             Assert.Equal("Orders taken by the shop.", sales.Description);
             Table customer = sales.Schemas.Single(s => s.Name == "dbo").Tables.Single();
             Assert.Equal(new[] { "CustomerId", "Name", "Phone", "CreatedOn", "Rating" }, customer.Columns.Select(c => c.Name));
+            Assert.True(customer.Columns.First().IsIdentity);
             Assert.Equal("Phone", customer.Columns.ElementAt(2).UserType.Name);
             Assert.Equal("getdate()", customer.Columns.ElementAt(3).DefaultValue.Formula);
             Assert.Equal("CK_Customer_Rating", customer.Columns.ElementAt(4).CheckConstraint.Name);
@@ -91,6 +92,27 @@ namespace GarnoNix.Tests
             Function total = sales.Schemas.Single(s => s.Name == "dbo").Functions.Single(f => f.Name == "OrderTotal");
             Assert.Equal("Return Value", total.Parameters.Single(p => p.Order == 0).Name);
             Assert.Contains("GROUP BY c.Name", sales.Schemas.Single(s => s.Name == "dbo").Views.Single().DDL);
+        }
+
+        [Fact]
+        public void KeysTypesFormulasAndScriptsFollowTheCatalog()
+        {
+            Database inventory = LoadedDatabase("Inventory");
+
+            Schema dbo = inventory.Schemas.Single(s => s.Name == "dbo");
+            Table product = dbo.Tables.Single(t => t.Name == "Product");
+            Table stock = dbo.Tables.Single(t => t.Name == "Stock");
+            // The product's key is given by hand, not numbered by the server.
+            Assert.True(product.Columns.First().IsPrimaryKey);
+            Assert.False(product.Columns.First().IsIdentity);
+            // geography shares its system_type_id with hierarchyid and geometry.
+            Assert.Equal("geography", stock.Columns.Last().SystemType.Name);
+            Column quantity = stock.Columns.ElementAt(1);
+            Assert.Equal("(12)*(2)", quantity.DefaultValue.Formula);
+            Assert.Equal("([Quantity]%(12))=(0)", quantity.CheckConstraint.Formula);
+            Assert.Equal("CREATE TABLE [dbo].[Product](\r\n    [ProductId] [int] NOT NULL,\r\n    [Code] [varchar](20) NOT NULL,\r\n"
+                + "    [Price] [decimal](10, 2) NOT NULL,\r\n    [Notes] [nvarchar](max) NULL,\r\n    CONSTRAINT [PK_Product] PRIMARY KEY CLUSTERED\r\n"
+                + "    (\r\n        [ProductId] ASC\r\n    )\r\n) ON [PRIMARY]\r\nGO\r\n", product.DDL);
         }
 
         [Fact]
@@ -183,7 +205,7 @@ namespace GarnoNix.Tests
                 server = new Server(standIn.Builder());
                 server.Connect();
                 server.LoadDatabaseList();
-                server.Databases.Single().LoadDatabaseInformation();
+                server.Databases.Single(db => db.Name == "Shop").LoadDatabaseInformation();
                 server.SaveToXml(fileName);
             }
             Database shop = new Server(fileName).Databases.Single();
@@ -221,8 +243,8 @@ namespace GarnoNix.Tests
 
                 Assert.False(server.AllowSqlAuthentication);
                 Assert.Equal("Both failed and successful logins", server.AuditLevel);
-                Database shop = server.Databases.Single();
-                Assert.Equal("Shop", shop.Name);
+                Assert.Equal(new[] { "Shop", "Archive" }, server.Databases.Select(db => db.Name));
+                Database shop = server.Databases.First();
                 Assert.True(shop.IsAutoCloseOn && shop.IsAutoShrinkOn);
                 Assert.Equal(2, shop.RecoveryModel);
                 Assert.Equal("RESTRICTED_USER", shop.UserAccessDescription);
@@ -243,13 +265,23 @@ namespace GarnoNix.Tests
                 // Statistics and objects shipped with the server are left out.
                 Assert.Equal(new[] { "PK_Product" }, product.Indexes.Select(i => i.Name));
                 Assert.Equal("PK_Product", product.PrimaryKey.Index.Name);
+                Assert.True(product.Columns.First().IsPrimaryKey);
+                Assert.False(product.Columns.First().IsIdentity);
 
                 Table orders = sales.Tables.Single();
                 Assert.Equal("PK_Orders", orders.PrimaryKey.Index.Name);
-                Assert.True(orders.Indexes.Single(i => i.Name == "IX_Orders_Product").IndexColumns.Single().IsDescending);
+                IndexColumn byProduct = orders.Indexes.Single(i => i.Name == "IX_Orders_Product").IndexColumns.Single();
+                Assert.True(byProduct.IsDescending);
+                Assert.False(byProduct.IsIncluded);
                 Assert.Equal("Orders by product", orders.Indexes.Single(i => i.Name == "IX_Orders_Product").ExtendedProperties.Single().Value);
-                Assert.Same(product.Columns.First(), orders.ForeignKeys.Single().Columns.Single().ReferenceColumn);
+                Assert.Equal(product.Columns.Take(2), orders.ForeignKeys.Single().Columns.Select(c => c.ReferenceColumn));
+                Assert.StartsWith("CREATE TABLE [sales].[Orders](\r\n    [OrderId] [int] IDENTITY(1,1) NOT NULL,\r\n    [ProductId] [int] NOT NULL,\r\n"
+                    + "    [Quantity] [smallint] NULL,\r\n    [Code] [dbo].[Code] NOT NULL,\r\n    CONSTRAINT [PK_Orders] PRIMARY KEY NONCLUSTERED\r\n"
+                    + "    (\r\n        [OrderId] DESC\r\n    )\r\n) ON [PRIMARY]\r\n", orders.DDL);
+                // The trigger's and the procedure's texts take two syscomments rows each.
                 Assert.Equal("trOrders", orders.Triggers.Single().Name);
+                Assert.Contains("FOR DELETE", orders.Triggers.Single().DDL);
+                Assert.Contains("RAISERROR('Orders are kept', 16, 1)", orders.Triggers.Single().DDL);
                 Assert.Equal(200, orders.RowCount);
                 Assert.Equal(40, orders.DataSpaceUsed);
                 Assert.Equal(8, orders.IndexSpaceUsed);
@@ -257,12 +289,19 @@ namespace GarnoNix.Tests
 
                 StoredProcedure list = dbo.StoredProcedures.Single();
                 Assert.Equal(new[] { "Return Value", "@MinPrice" }, list.Parameters.Select(p => p.Name));
+                Assert.Equal(new[] { "CREATE PROCEDURE dbo.ListProducts @MinPrice money", "AS", "    SELECT * FROM dbo.Product WHERE Price >= @MinPrice" }, list.CodeLines);
                 Assert.Equal("Lists products", list.ExtendedProperties.Single().Value);
                 Function tax = dbo.Functions.Single();
                 Assert.Equal(FunctionType.ScalarFunction, tax.FunctionType);
                 Assert.Equal(new[] { "Return Value", "@Price" }, tax.Parameters.Select(p => p.Name));
+                Assert.Equal("END", tax.CodeLines.Last());
                 Assert.Equal("vProducts", dbo.Views.Single().Name);
                 Assert.DoesNotContain(dbo.Tables, t => t.Name == "dtproperties");
+
+                Database archive = server.Databases.Last();
+                archive.LoadDatabaseInformation();
+                Assert.True(archive.IsInformationLoaded);
+                Assert.Empty(archive.Schemas.SelectMany(s => s.Tables));
             }
         }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
@@ -137,13 +138,19 @@ namespace GarnoNix.Tests
             {
                 TreeNodeDocument sales = DatabaseNode(form, "Sales");
                 form.DocumentDatabase(sales, true);
+                form.DocumentDatabase(DatabaseNode(form, "Inventory"), true);
 
                 foreach (Page page in form.DocumentedPages())
                 {
                     string html = page.htmlDocument.GetHtml();
                     Assert.Contains("</html>", html);
-                    Assert.Contains(page.treeNode.Text.Split(' ')[0], html);
+                    Assert.Contains(WebUtility.HtmlEncode(page.treeNode.Text.Split(' ')[0]), html);
+                    // Names are escaped wherever they stand, and each style rule stands alone.
+                    Assert.DoesNotContain("Product&Quantity", html);
+                    Assert.DoesNotContain("};", html);
                 }
+                Assert.Contains("<td>nvarchar(max)</td>", form.DocumentedPages().Single(page => page.treeNode.Text == "Product").htmlDocument.GetHtml());
+                Assert.Contains("<td>Instead</td><td>True</td>", form.DocumentedPages().Single(page => page.treeNode.Text == "trLowStock_Update").htmlDocument.GetHtml());
                 Assert.Contains("Full&nbsp; name&nbsp; of&nbsp; the&nbsp; customer.", form.DocumentedPages().Single(page => page.treeNode.Text == "Customer").htmlDocument.GetHtml());
 
                 Assert.True(form.FollowLink(new Uri("http://index.Sales.Sales.table.Order.html")));
@@ -175,7 +182,7 @@ namespace GarnoNix.Tests
                 {
                     foreach (Match link in Regex.Matches(File.ReadAllText(Path.Combine(folder, file)), "href=\"(index[^\"]*)\""))
                     {
-                        Assert.True(files.Contains(link.Groups[1].Value), file + " links to " + link.Groups[1].Value);
+                        Assert.True(files.Contains(WebUtility.HtmlDecode(link.Groups[1].Value)), file + " links to " + link.Groups[1].Value);
                     }
                 }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Net;
 using GarnoNix.SqlServer;
 
 namespace GarnoNix.Scribe.Business.Html
@@ -60,7 +61,7 @@ namespace GarnoNix.Scribe.Business.Html
 				//SHOW LOCATION LINKS
 				//--------------------------------------------------------------------------------------------------------------
 				String	line = "<h2 id=\"topNav\">Location: <a href=\"http://index.html\">" + RootServer.Name + "</a> . ";
-				line = line + "<a href=\"http://index." + _database.Name + ".html\">" + ScrubHtml(_database.Name) + "</a></h2>";
+				line = line + "<a href=\"http://" + WebUtility.HtmlEncode("index." + _database.Name + ".html") + "\">" + ScrubHtml(_database.Name) + "</a></h2>";
 				AddBodyLine(line);
 				//--------------------------------------------------------------------------------------------------------------
 
@@ -127,7 +128,7 @@ namespace GarnoNix.Scribe.Business.Html
 
 					//----SCHEMA----
 					line = "<td>";
-					line = line + "<a href=\"http://index." + RootDatabase.Name + ".schemas.html\">" + ScrubHtml(customType.Schema.Name) + "</a>";
+					line = line + "<a href=\"http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + ".schemas.html") + "\">" + ScrubHtml(customType.Schema.Name) + "</a>";
 					line = line + "</td>";
 					row.Append(line);
 					//--------------

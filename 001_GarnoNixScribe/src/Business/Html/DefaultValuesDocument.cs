@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Net;
 using System.Text;
 using GarnoNix.SqlServer;
 
@@ -52,7 +53,7 @@ namespace GarnoNix.Scribe.Business.Html
 
                 ///	Title.
                 string location = "<h2 id=\"topNav\">Location: <a href=\"http://index.html\">" + RootServer.Name + "</a> . ";
-                location += "<a href=\"http://index." + _database.Name + ".html\">" + ScrubHtml(_database.Name) + "</a></h2>";
+                location += "<a href=\"http://" + WebUtility.HtmlEncode("index." + _database.Name + ".html") + "\">" + ScrubHtml(_database.Name) + "</a></h2>";
 
                 AddBodyLine(location);
                 AddBodyLine("<h2 id=\"title\">" + ScrubHtml(_database.Name) + " Default Values</h2>");
@@ -96,8 +97,8 @@ namespace GarnoNix.Scribe.Business.Html
                         // The table page name follows the pattern
                         // index.database.schema.table.name.html. For example, database Sales,
                         // schema dbo and table Orders give "index.Sales.dbo.table.Orders.html".
-                        outputLine += "<a href=\"http://index." + RootDatabase.Name + "." + column.Table.Schema.Name
-                            + ".table." + column.Table.Name + ".html\">"
+                        outputLine += "<a href=\"http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + "." + column.Table.Schema.Name
+                            + ".table." + column.Table.Name + ".html") + "\">"
                             + ScrubHtml(column.Table.Schema.Name) + "."
                             + ScrubHtml(column.Table.Name) + "</a>";
                     }
@@ -110,8 +111,8 @@ namespace GarnoNix.Scribe.Business.Html
                     line.Append(outputLine);
                     outputLine = "<td>";
                     // Like the table cell, the column links to the table page only when that page is generated.
-                    outputLine += !FilterPreferences.ShowTablesPage ? ScrubHtml(column.Name) : "<a href=\"http://index." + RootDatabase.Name + "." + column.Table.Schema.Name
-                        + ".table." + column.Table.Name + ".html\">"
+                    outputLine += !FilterPreferences.ShowTablesPage ? ScrubHtml(column.Name) : "<a href=\"http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + "." + column.Table.Schema.Name
+                        + ".table." + column.Table.Name + ".html") + "\">"
                         + ScrubHtml(column.Name) + "</a>";
                     outputLine += "</td>"; 
                     line.Append(outputLine);

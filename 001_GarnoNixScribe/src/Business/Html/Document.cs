@@ -330,22 +330,22 @@ namespace GarnoNix.Scribe.Business.Html
                 else if (tokens[i].StartsWith("'"))
                 {
                     // String literals are split per line the same way as block comments, but in
-                    // red.
+                    // red. A closing quote right after a line break is the last character alone.
                     string temp = tokens[i];
                     string subTokenStream = "";
 
                     for (int j = 0; j < temp.Length; j++)
                     {
-                        if (temp.Substring(j, 2) == "\r\n")
+                        if (j < temp.Length - 1 && temp.Substring(j, 2) == "\r\n")
                         {
                             newTokens.Add("<span class=\"ddlRed\">" + ScrubDDL(subTokenStream) + "</span>");
                             newTokens.Add("\r\n");
                             j++;
                             subTokenStream = "";
                         }
-                        else if (j == temp.Length - 2)
+                        else if (j >= temp.Length - 2)
                         {
-                            newTokens.Add("<span class=\"ddlRed\">" + ScrubDDL(subTokenStream + temp.Substring(j, 2)) + "</span>");
+                            newTokens.Add("<span class=\"ddlRed\">" + ScrubDDL(subTokenStream + temp.Substring(j)) + "</span>");
                             j++;
                         }
                         else
@@ -394,9 +394,10 @@ namespace GarnoNix.Scribe.Business.Html
         }
 
         /// <summary>
-        /// Formats a parameter's type for display. A system type shows as "varchar(20)" or
-        /// "decimal(10,2)". A user type shows its own name followed by the base type in
-        /// parentheses, as in "name (varchar(20))".
+        /// Formats a parameter's type for display. A system type shows as "varchar(20)",
+        /// "nvarchar(max)" for the length -1 of a (max) type, or "decimal(10,2)". A user type
+        /// shows its own name followed by the base type in parentheses, as in
+        /// "name (varchar(20))".
         /// </summary>
         protected string DisplayParameter(Parameter parameter)
         {
@@ -406,13 +407,13 @@ namespace GarnoNix.Scribe.Business.Html
                 dataType = parameter.SystemType.Name;
                 if (parameter.SystemType.Category == SystemTypeCategory.CharacterStrings)
                 {
-                    dataType = dataType + "(" + parameter.Length.ToString() + ")";
+                    dataType = dataType + "(" + (parameter.Length == -1 ? "max" : parameter.Length.ToString()) + ")";
                 }
                 else if (parameter.SystemType.Category == SystemTypeCategory.UnicodeCharacterStrings)
                 {
                     // Character lengths are in bytes, so halve them. A length of 40 prints as
                     // (20).
-                    dataType = dataType + "(" + (parameter.Length / 2).ToString() + ")";
+                    dataType = dataType + "(" + (parameter.Length == -1 ? "max" : (parameter.Length / 2).ToString()) + ")";
                 }
                 else if (parameter.SystemType.Category == SystemTypeCategory.ExactNumerics && (parameter.SystemType.Name == "numeric" || parameter.SystemType.Name == "decimal"))
                 {
@@ -426,11 +427,11 @@ namespace GarnoNix.Scribe.Business.Html
                 dataType = parameter.UserType.Name;
                 if (parameter.UserType.SystemType.Category == SystemTypeCategory.CharacterStrings)
                 {
-                    dataType = dataType + " (" + parameter.UserType.SystemType.Name + "(" + parameter.Length.ToString() + "))";
+                    dataType = dataType + " (" + parameter.UserType.SystemType.Name + "(" + (parameter.Length == -1 ? "max" : parameter.Length.ToString()) + "))";
                 }
                 else if (parameter.UserType.SystemType.Category == SystemTypeCategory.UnicodeCharacterStrings)
                 {
-                    dataType = dataType + " (" + parameter.UserType.SystemType.Name + "(" + (parameter.Length / 2).ToString() + "))";
+                    dataType = dataType + " (" + parameter.UserType.SystemType.Name + "(" + (parameter.Length == -1 ? "max" : (parameter.Length / 2).ToString()) + "))";
                 }
                 else if (parameter.SystemType.Category == SystemTypeCategory.ExactNumerics && (parameter.SystemType.Name == "numeric" || parameter.SystemType.Name == "decimal"))
                 {
@@ -455,11 +456,11 @@ namespace GarnoNix.Scribe.Business.Html
                 dataType = column.SystemType.Name;
                 if (column.SystemType.Category == SystemTypeCategory.CharacterStrings)
                 {
-                    dataType = dataType + "(" + column.MaxLength.ToString() + ")";
+                    dataType = dataType + "(" + (column.MaxLength == -1 ? "max" : column.MaxLength.ToString()) + ")";
                 }
                 else if (column.SystemType.Category == SystemTypeCategory.UnicodeCharacterStrings)
                 {
-                    dataType = dataType + "(" + (column.MaxLength / 2).ToString() + ")";
+                    dataType = dataType + "(" + (column.MaxLength == -1 ? "max" : (column.MaxLength / 2).ToString()) + ")";
                 }
                 else if (column.SystemType.Category == SystemTypeCategory.ExactNumerics && (column.SystemType.Name == "numeric" || column.SystemType.Name == "decimal"))
                 {
@@ -471,11 +472,11 @@ namespace GarnoNix.Scribe.Business.Html
                 dataType = column.UserType.Name;
                 if (column.UserType.SystemType.Category == SystemTypeCategory.CharacterStrings)
                 {
-                    dataType = dataType + " (" + column.UserType.SystemType.Name + "(" + column.MaxLength.ToString() + "))";
+                    dataType = dataType + " (" + column.UserType.SystemType.Name + "(" + (column.MaxLength == -1 ? "max" : column.MaxLength.ToString()) + "))";
                 }
                 else if (column.UserType.SystemType.Category == SystemTypeCategory.UnicodeCharacterStrings)
                 {
-                    dataType = dataType + " (" + column.UserType.SystemType.Name + "(" + (column.MaxLength / 2).ToString() + "))";
+                    dataType = dataType + " (" + column.UserType.SystemType.Name + "(" + (column.MaxLength == -1 ? "max" : (column.MaxLength / 2).ToString()) + "))";
                 }
                 else if (column.SystemType.Category == SystemTypeCategory.ExactNumerics && (column.SystemType.Name == "numeric" || column.SystemType.Name == "decimal"))
                 {
@@ -496,11 +497,11 @@ namespace GarnoNix.Scribe.Business.Html
         protected void AddDdlCssColors()
         {
             _mainCss.Append("      #ddl *.sqlCode td {background-color:white; color:black; font-family:courier; border-style:none; }" + EOL);
-            _mainCss.Append("      #ddl *.ddlRed {color: #FF0000; font-family:courier; };" + EOL);
-            _mainCss.Append("      #ddl *.ddlFucia {color: #FF00FF; font-family:courier; };" + EOL);
-            _mainCss.Append("      #ddl *.ddlBlue {color: #0000FF; font-family:courier; };" + EOL);
-            _mainCss.Append("      #ddl *.ddlGreen {color: #008000; font-family:courier; };" + EOL);
-            _mainCss.Append("      #ddl *.ddlGray {color: #808080; font-family:courier; };" + EOL);
+            _mainCss.Append("      #ddl *.ddlRed {color: #FF0000; font-family:courier; }" + EOL);
+            _mainCss.Append("      #ddl *.ddlFucia {color: #FF00FF; font-family:courier; }" + EOL);
+            _mainCss.Append("      #ddl *.ddlBlue {color: #0000FF; font-family:courier; }" + EOL);
+            _mainCss.Append("      #ddl *.ddlGreen {color: #008000; font-family:courier; }" + EOL);
+            _mainCss.Append("      #ddl *.ddlGray {color: #808080; font-family:courier; }" + EOL);
             _mainCss.Append(EOL);
         }
         #endregion Instance Methods
@@ -542,7 +543,7 @@ namespace GarnoNix.Scribe.Business.Html
 
                 _header.Append("<li><a href=\"http://index.html\">Home</a></li>" + EOL);
 
-                tabName = "<a href=\"http://index." + ScrubHtml(RootDatabase.Name) + ".html\">" + ScrubHtml(RootDatabase.Name) + "</a>";
+                tabName = "<a href=\"http://index." + WebUtility.HtmlEncode(RootDatabase.Name) + ".html\">" + ScrubHtml(RootDatabase.Name) + "</a>";
                 if (this.DocumentType == DocumentType.Database)
                 {
                     // The "selectedMenuItem" id is what the CSS highlights. At most one tab per

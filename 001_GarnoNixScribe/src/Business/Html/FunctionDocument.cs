@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Text;
 using GarnoNix.SqlServer;
 
@@ -68,12 +69,12 @@ namespace GarnoNix.Scribe.Business.Html
 
                 ///	Title.
                 string location = "<h2 id=\"topNav\">Location: <a href=\"http://index.html\">" + RootServer.Name + "</a> . ";
-                location += "<a href=\"http://index." + RootDatabase.Name + ".html\">" + ScrubHtml(RootDatabase.Name) + "</a> . ";
+                location += "<a href=\"http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + ".html") + "\">" + ScrubHtml(RootDatabase.Name) + "</a> . ";
                 // The schema crumb is a link only when the schemas page is generated. Otherwise it
                 // is plain text, so the page never links to a page that was not produced.
                 if (FilterPreferences.ShowSchemasPage)
                 {
-                    location += "<a href=\"http://index." + RootDatabase.Name + ".schemas.html\">" + ScrubHtml(_function.Schema.Name) + "</a> . ";
+                    location += "<a href=\"http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + ".schemas.html") + "\">" + ScrubHtml(_function.Schema.Name) + "</a> . ";
                 }
                 else
                 {
@@ -190,7 +191,7 @@ namespace GarnoNix.Scribe.Business.Html
                 evenRow = true;
                 foreach (ExtendedProperty extendedProperty in _function.ExtendedProperties)
                 {
-                    string line = evenRow ? "<tr class=\"evenRow\">" : "<tr>";
+                    string line = evenRow ? "<tr class=\"evenRow\">" : "<tr class=\"oddRow\">";
                     evenRow = !evenRow;
 
                     line += "<td>" + ScrubHtml(extendedProperty.Name) + "</td><td>" +

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Net;
 using GarnoNix.SqlServer;
 
 namespace GarnoNix.Scribe.Business.Html
@@ -76,14 +77,14 @@ namespace GarnoNix.Scribe.Business.Html
 					//----------------------------------------------------------------------------------------------------------
 
 					line = "<h2 id=\"topNav\">Location: <a href=\"http://index.html\">" + RootServer.Name + "</a> . ";
-					line = line + "<a href=\"http://index." + RootDatabase.Name + ".html\">" + ScrubHtml(RootDatabase.Name) + "</a> . ";
+					line = line + "<a href=\"http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + ".html") + "\">" + ScrubHtml(RootDatabase.Name) + "</a> . ";
 
 					// When a preference turns a page off, the crumb for it is written as plain
 					// text instead of a link. The same rule applies to the table, view and schema
 					// crumbs.
 					if(FilterPreferences.ShowSchemasPage)
 					{
-						line = line + "<a href=\"http://index." + RootDatabase.Name + ".schemas.html\">" + ScrubHtml(_index.Table.Schema.Name) + "</a> . ";
+						line = line + "<a href=\"http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + ".schemas.html") + "\">" + ScrubHtml(_index.Table.Schema.Name) + "</a> . ";
 					}
 					else
 					{
@@ -92,14 +93,14 @@ namespace GarnoNix.Scribe.Business.Html
 
 					if(FilterPreferences.ShowTablesPage)
 					{
-						line = line + "<a href=\"http://index." + RootDatabase.Name + "." + _index.Table.Schema.Name + ".table." + _index.Table.Name + ".html\">" + ScrubHtml(_index.Table.Name) + "</a> . ";
+						line = line + "<a href=\"http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + "." + _index.Table.Schema.Name + ".table." + _index.Table.Name + ".html") + "\">" + ScrubHtml(_index.Table.Name) + "</a> . ";
 					}
 					else
 					{
 						line = line + ScrubHtml(_index.Table.Name) + " . ";
 					}
 
-					line = line + _index.Name + "</h2>";
+					line = line + ScrubHtml(_index.Name) + "</h2>";
 
 					AddBodyLine(line);
 					//----------------------------------------------------------------------------------------------------------
@@ -110,11 +111,11 @@ namespace GarnoNix.Scribe.Business.Html
 					//----------------------------------------------------------------------------------------------------------
 
 					line = "<h2 id=\"topNav\">Location: <a href=\"http://index.html\">" + RootServer.Name + "</a> . ";
-					line = line + "<a href=\"http://index." + RootDatabase.Name + ".html\">" + ScrubHtml(RootDatabase.Name) + "</a> . ";
+					line = line + "<a href=\"http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + ".html") + "\">" + ScrubHtml(RootDatabase.Name) + "</a> . ";
 
 					if(FilterPreferences.ShowSchemasPage)
 					{
-						line = line + "<a href=\"http://index." + RootDatabase.Name + ".schemas.html\">" + ScrubHtml(_index.View.Schema.Name) + "</a> . ";
+						line = line + "<a href=\"http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + ".schemas.html") + "\">" + ScrubHtml(_index.View.Schema.Name) + "</a> . ";
 					}
 					else
 					{
@@ -124,14 +125,14 @@ namespace GarnoNix.Scribe.Business.Html
 
 					if(FilterPreferences.ShowViewsPage)
 					{
-						line = line + "<a href=\"http://index." + RootDatabase.Name + "." + _index.View.Schema.Name + ".view." + _index.View.Name + ".html\">" + ScrubHtml(_index.View.Name) + "</a> . ";
+						line = line + "<a href=\"http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + "." + _index.View.Schema.Name + ".view." + _index.View.Name + ".html") + "\">" + ScrubHtml(_index.View.Name) + "</a> . ";
 					}
 					else
 					{
 						line = line + ScrubHtml(_index.View.Name) + " . ";
 					}
 
-					line = line + _index.Name + "</h2>";
+					line = line + ScrubHtml(_index.Name) + "</h2>";
 
 					AddBodyLine(line);
 					//----------------------------------------------------------------------------------------------------------
@@ -234,7 +235,7 @@ namespace GarnoNix.Scribe.Business.Html
 				//SHOW COLUMNS
 				//--------------------------------------------------------------------------------------------------------------
 				AddBodyLine("<h2>");
-				AddBodyLine("<img id=\"img_parameters\" src=\"" + RootFolderPath + "minus.jpg\"> ");
+				AddBodyLine("<img id=\"img_columns\" src=\"" + RootFolderPath + "minus.jpg\"> ");
 				AddBodyLine("<a href=\"javascript:;\" onmousedown=\"toggleDiv('columns');\">Columns</a>");
 				AddBodyLine("</h2>");
 				AddBodyLine("<div id=\"columns\">");

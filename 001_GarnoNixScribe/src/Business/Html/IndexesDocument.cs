@@ -5,6 +5,7 @@ namespace GarnoNix.Scribe.Business.Html
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using System.Net;
     using System.Text;
     #endregion
 
@@ -67,7 +68,7 @@ namespace GarnoNix.Scribe.Business.Html
 
                 #region Header
                 string temp = "<h2 id=\"topNav\">Location: <a href=\"http://index.html\">" + this.RootServer.Name + "</a> . ";
-                temp += "<a href=\"http://index." + _database.Name + ".html\">" + ScrubHtml(_database.Name) + "</a></h2>";
+                temp += "<a href=\"http://" + WebUtility.HtmlEncode("index." + _database.Name + ".html") + "\">" + ScrubHtml(_database.Name) + "</a></h2>";
                 AddBodyLine(temp);
 
                 AddBodyLine("<h2 id=\"title\">" + ScrubHtml(_database.Name) + " Indexes</h2>");
@@ -111,7 +112,7 @@ namespace GarnoNix.Scribe.Business.Html
                     // The link target uses the raw names and only the visible text is scrubbed.
                     // Database Sales, schema dbo, table Orders and index PK_Orders give
                     // "index.Sales.dbo.Orders.index.PK_Orders.html".
-                    line += "<a href=\"http://index." + this.RootDatabase.Name + "." + index.Table.Schema.Name + "." + index.Table.Name + ".index." + index.Name + ".html\">" + ScrubHtml(index.Name) + "</a>";
+                    line += "<a href=\"http://" + WebUtility.HtmlEncode("index." + this.RootDatabase.Name + "." + index.Table.Schema.Name + "." + index.Table.Name + ".index." + index.Name + ".html") + "\">" + ScrubHtml(index.Name) + "</a>";
                     line += "</td>";
                     sb.Append(line);
 
@@ -120,7 +121,7 @@ namespace GarnoNix.Scribe.Business.Html
                     // "schema.table" text with no link.
                     if (FilterPreferences.ShowTablesPage)
                     {
-                        line += "<a href=\"http://index." + this.RootDatabase.Name + "." + index.Table.Schema.Name + ".table." + index.Table.Name + ".html\">" + ScrubHtml(index.Table.Schema.Name) + "." + ScrubHtml(index.Table.Name) + "</a>";
+                        line += "<a href=\"http://" + WebUtility.HtmlEncode("index." + this.RootDatabase.Name + "." + index.Table.Schema.Name + ".table." + index.Table.Name + ".html") + "\">" + ScrubHtml(index.Table.Schema.Name) + "." + ScrubHtml(index.Table.Name) + "</a>";
                     }
                     else
                     {
@@ -170,14 +171,14 @@ namespace GarnoNix.Scribe.Business.Html
                     string line = "<td>";
                     // The link follows the same name pattern as table indexes, with the view's
                     // schema and name in place of the table's.
-                    line += "<a href=\"http://index." + this.RootDatabase.Name + "." + index.View.Schema.Name + "." + index.View.Name + ".index." + index.Name + ".html\">" + ScrubHtml(index.Name) + "</a>";
+                    line += "<a href=\"http://" + WebUtility.HtmlEncode("index." + this.RootDatabase.Name + "." + index.View.Schema.Name + "." + index.View.Name + ".index." + index.Name + ".html") + "\">" + ScrubHtml(index.Name) + "</a>";
                     line += "</td>";
                     sb.Append(line);
 
                     line = "<td>";
                     if (FilterPreferences.ShowViewsPage)
                     {
-                        line += "<a href=\"http://index." + this.RootDatabase.Name + "." + index.View.Schema.Name + ".view." + index.View.Name + ".html\">" + ScrubHtml(index.View.Schema.Name) + "." + ScrubHtml(index.View.Name) + "</a>";
+                        line += "<a href=\"http://" + WebUtility.HtmlEncode("index." + this.RootDatabase.Name + "." + index.View.Schema.Name + ".view." + index.View.Name + ".html") + "\">" + ScrubHtml(index.View.Schema.Name) + "." + ScrubHtml(index.View.Name) + "</a>";
                     }
                     else
                     {

@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using System.Windows.Forms;
 using System.Text;
 using System.Collections.Generic ;
@@ -59,13 +60,13 @@ namespace GarnoNix.Scribe.Business.Html
 
                 //Top Navigation Elements
                 string navHeader = "<h2 id=\"topNav\">Location: <a href=\"http://index.html\">" + this.RootServer.Name + "</a> . ";
-                navHeader +=  "<a href=\"http://index." + this.RootDatabase.Name + ".html\">" + this.ScrubHtml(this.RootDatabase.Name) + "</a> . " ;
+                navHeader +=  "<a href=\"http://" + WebUtility.HtmlEncode("index." + this.RootDatabase.Name + ".html") + "\">" + this.ScrubHtml(this.RootDatabase.Name) + "</a> . " ;
 
                 // The schema is a link only when the schemas page preference is on; otherwise it
                 // is plain text.
                 if (FilterPreferences.ShowSchemasPage)
                 {
-                    navHeader += "<a href=\"http://index." + this.RootDatabase.Name +".schemas.html\">" + _storedProcedure.Schema.Name + "</a> . " ;
+                    navHeader += "<a href=\"http://" + WebUtility.HtmlEncode("index." + this.RootDatabase.Name +".schemas.html") + "\">" + ScrubHtml(_storedProcedure.Schema.Name) + "</a> . " ;
                 }
                 else
                 {

@@ -1,6 +1,7 @@
 using GarnoNix.SqlServer;
 using System;
 using System.Linq;
+using System.Net;
 using System.Text;
 
 namespace GarnoNix.Scribe.Business.Html
@@ -51,7 +52,7 @@ namespace GarnoNix.Scribe.Business.Html
                 //------------------------
 
                 html = "<h2 id=\"topNav\">Location: <a href=\"http://index.html\">" + RootServer.Name + "</a> . ";
-                html = html + "<a href=\"http://index." + _database.Name + ".html\">" + ScrubHtml(_database.Name) + "</a></h2>";
+                html = html + "<a href=\"http://" + WebUtility.HtmlEncode("index." + _database.Name + ".html") + "\">" + ScrubHtml(_database.Name) + "</a></h2>";
                 AddBodyLine(html);
 
                 AddBodyLine("<h2 id=\"title\">" + ScrubHtml(_database.Name) + " Stored Procedures</h2>");
@@ -76,7 +77,7 @@ namespace GarnoNix.Scribe.Business.Html
                         // The schema name itself is the div id and the toggleDiv argument, and the
                         // image id is "img_" in front of it.
                         AddBodyLine("<img id=\"img_" + schema.Name + "\" src=\"" + RootFolderPath + "minus.jpg\"> ");
-                        AddBodyLine("<a href=\"javascript:;\" onmousedown=\"toggleDiv('" + schema.Name + "');\">" + schema.Name + "</a>");
+                        AddBodyLine("<a href=\"javascript:;\" onmousedown=\"toggleDiv('" + schema.Name + "');\">" + ScrubHtml(schema.Name) + "</a>");
                         AddBodyLine("</h2>");
                         AddBodyLine("<div id=\"" + schema.Name + "\">");
 
@@ -99,7 +100,7 @@ namespace GarnoNix.Scribe.Business.Html
                             column = "<td>";
                             // Procedure links are always written here, for example
                             // "index.Sales.dbo.storedprocedure.GetOrders.html".
-                            column += "<a href=\"http://index." + RootDatabase.Name + "." + storedProcedure.Schema.Name + ".storedprocedure." + storedProcedure.Name + ".html\">" + ScrubHtml(storedProcedure.Name) + "</a>";
+                            column += "<a href=\"http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + "." + storedProcedure.Schema.Name + ".storedprocedure." + storedProcedure.Name + ".html") + "\">" + ScrubHtml(storedProcedure.Name) + "</a>";
                             column += "</td>";
                             tableRow.Append(column);
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using GarnoNix.SqlServer;
 
 namespace GarnoNix.Scribe.Business.Html
@@ -56,12 +57,12 @@ namespace GarnoNix.Scribe.Business.Html
 				// link only when the schemas page is generated, so the link never points at a page
 				// that does not exist.
 				string temp = @"<h2 id=""topNav"">Location: <a href=""http://index.html"">" + RootServer.Name + "</a> . ";
-				temp		+= @"<a href=""http://index." + RootDatabase.Name + @".html"">" + ScrubHtml(RootDatabase.Name) + "</a> . ";
+				temp		+= @"<a href=""http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + ".html") + @""">" + ScrubHtml(RootDatabase.Name) + "</a> . ";
 				if (FilterPreferences.ShowSchemasPage)
-					temp += @"<a href=""http://index." + RootDatabase.Name + @".schemas.html"">" + ScrubHtml(_table.Schema.Name) + "</a> . ";
+					temp += @"<a href=""http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + ".schemas.html") + @""">" + ScrubHtml(_table.Schema.Name) + "</a> . ";
 				else
 					temp += ScrubHtml(_table.Schema.Name) + " . ";
-				temp += _table.Name + "</h2>";
+				temp += ScrubHtml(_table.Name) + "</h2>";
 					
 				AddBodyLine(temp);
 				AddBodyLine(@"<h2 id=""title"">" + ScrubHtml(_table.Name) + " (Table)</h2>");
@@ -106,7 +107,7 @@ namespace GarnoNix.Scribe.Business.Html
 				AddBodyLine(@"<colgroup><col class=""propertyColumn"" /><col class=""valueColumn"" /></colgroup>");
 				AddBodyLine(AddProperty("Name", _table.Name));
 				if (FilterPreferences.ShowSchemasPage)
-					AddBodyLine(AddProperty("Schema", @"<a href=""http://index." + RootDatabase.Name + @".schemas.html"">" + ScrubHtml(_table.Schema.Name) + "</a>"));
+					AddBodyLine(AddProperty("Schema", @"<a href=""http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + ".schemas.html") + @""">" + ScrubHtml(_table.Schema.Name) + "</a>"));
 				else
 					AddBodyLine(AddProperty("Schema", ScrubHtml(_table.Schema.Name)));
 				AddBodyLine(AddProperty("Data Size", this.AddCommasToNumericString(_table.DataSpaceUsed.ToString()) + " KB"));
@@ -180,7 +181,7 @@ namespace GarnoNix.Scribe.Business.Html
 					evenRow = !evenRow;
 					// The trigger name becomes a link only when trigger pages are generated.
 					if (FilterPreferences.ShowTriggersPage)
-						html += @"<td><a href=""http://index." + RootDatabase.Name + "." + trigger.Table.Schema.Name + "." + trigger.Table.Name + ".trigger." + trigger.Name + @".html"">" + ScrubHtml(trigger.Name) + "</a></td>";
+						html += @"<td><a href=""http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + "." + trigger.Table.Schema.Name + "." + trigger.Table.Name + ".trigger." + trigger.Name + ".html") + @""">" + ScrubHtml(trigger.Name) + "</a></td>";
 					else
 						html += "<td>" + ScrubHtml(trigger.Name) + "</td>";
 					html += "<td>" + trigger.IsInsteadOfTrigger.ToString() + "</td>";
@@ -212,7 +213,7 @@ namespace GarnoNix.Scribe.Business.Html
 						html += "<tr>";
 					evenRow = !evenRow;
 					if (FilterPreferences.ShowIndexesPage)
-						html += @"<td><a href=""http://index." + RootDatabase.Name + "." + index.Table.Schema.Name + "." + index.Table.Name + ".index." + index.Name + @".html"">" + ScrubHtml(index.Name) + "</a></td>";
+						html += @"<td><a href=""http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + "." + index.Table.Schema.Name + "." + index.Table.Name + ".index." + index.Name + ".html") + @""">" + ScrubHtml(index.Name) + "</a></td>";
 					else
 						html += "<td>" + ScrubHtml(index.Name) + "</td>";
 					html += "<td>" + index.Type.ToString() + "</td>";
@@ -295,7 +296,7 @@ namespace GarnoNix.Scribe.Business.Html
 					// below.
 					foreach (ForeignKeyColumns foreignKeyColumn in foreignKey.Columns)
 					{
-						html += @"<a href=""http://index." + RootDatabase.Name + "." + foreignKeyColumn.ReferenceColumn.Table.Schema.Name + ".table." + foreignKeyColumn.ReferenceColumn.Table.Name + @".html"">";
+						html += @"<a href=""http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + "." + foreignKeyColumn.ReferenceColumn.Table.Schema.Name + ".table." + foreignKeyColumn.ReferenceColumn.Table.Name + ".html") + @""">";
 						html += ScrubHtml(foreignKeyColumn.ReferenceColumn.Table.Name) + "." + ScrubHtml(foreignKeyColumn.ReferenceColumn.Name) + "</a>, ";
 					}
 					if (html.Substring(html.Length - 2, 2) == ", ")

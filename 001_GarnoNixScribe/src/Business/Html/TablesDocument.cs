@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Net;
 using GarnoNix.SqlServer;
 using System.Text;
 
@@ -45,7 +46,7 @@ namespace GarnoNix.Scribe.Business.Html
                     "Location: " +
                     "<a href=\"http://index.html\">" + RootServer.Name + "</a>" +
                     " . " +
-                    "<a href=\"http://index." + _database.Name + ".html\">" + ScrubHtml(_database.Name) + "</a></h2>";
+                    "<a href=\"http://" + WebUtility.HtmlEncode("index." + _database.Name + ".html") + "\">" + ScrubHtml(_database.Name) + "</a></h2>";
                 AddBodyLine(breadcrumbs);
                 #endregion
                 AddBodyLine("<h2 id=\"title\">" + ScrubHtml(_database.Name) + " Tables</h2>");
@@ -70,7 +71,7 @@ namespace GarnoNix.Scribe.Business.Html
 
                         AddBodyLine("<h2>");
                         AddBodyLine("<img id=\"img_" + schema.Name + "\" src=\"" + RootFolderPath + "minus.jpg\"> ");
-                        AddBodyLine("<a href=\"javascript:;\" onmousedown=\"toggleDiv('" + schema.Name + "');\">" + schema.Name + "</a>");
+                        AddBodyLine("<a href=\"javascript:;\" onmousedown=\"toggleDiv('" + schema.Name + "');\">" + ScrubHtml(schema.Name) + "</a>");
                         AddBodyLine("</h2>");
 
                         // This div id must equal the name passed to toggleDiv and the suffix of
@@ -111,7 +112,7 @@ namespace GarnoNix.Scribe.Business.Html
                             oddSchema = !oddSchema;
 
                             line.Append("<td class=\"name\">" + 
-                                "<a href=\"http://index." + RootDatabase.Name + "." + table.Schema.Name + ".table." + table.Name + ".html\">" + ScrubHtml(table.Name) + "</a>" +
+                                "<a href=\"http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + "." + table.Schema.Name + ".table." + table.Name + ".html") + "\">" + ScrubHtml(table.Name) + "</a>" +
                                 "</td>");
                             line.Append("<td>" + table.CreateDate + "</td>");
                             line.Append("<td>" + AddCommasToNumericString(table.RowCount.ToString()) + "</td>");

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Windows.Forms;
 using GarnoNix.SqlServer;
 
@@ -71,47 +72,47 @@ namespace GarnoNix.Scribe.Business.Html
                 if (_trigger.Database != null)
                 {
                     row = "<h2 id=\"topNav\">Location: <a href=\"http://index.html\">" + RootServer.Name + "</a> . ";
-                    row += "<a href=\"http://index." + RootDatabase.Name + ".html\">" + RootDatabase.Name + "</a> . " + ScrubHtml(_trigger.Name) + "</h2>";
+                    row += "<a href=\"http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + ".html") + "\">" + ScrubHtml(RootDatabase.Name) + "</a> . " + ScrubHtml(_trigger.Name) + "</h2>";
 
                     AddBodyLine(row);
                 }
                 else if (_trigger.Table != null)
                 {
                     row = "<h2 id=\"topNav\">Location: <a href=\"http://index.html\">" + RootServer.Name + "</a> . ";
-                    row += "<a href=\"http://index." + RootDatabase.Name + ".html\">" + ScrubHtml(RootDatabase.Name) + "</a> . ";
+                    row += "<a href=\"http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + ".html") + "\">" + ScrubHtml(RootDatabase.Name) + "</a> . ";
 
                     // The schema, table and view crumbs are links only when that index page is
                     // generated. Otherwise they are plain text.
                     if (FilterPreferences.ShowSchemasPage)
-                        row += "<a href=\"http://index." + RootDatabase.Name + ".schemas.html\">" + ScrubHtml(_trigger.Table.Schema.Name) + "</a> . ";
+                        row += "<a href=\"http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + ".schemas.html") + "\">" + ScrubHtml(_trigger.Table.Schema.Name) + "</a> . ";
                     else
                         row += ScrubHtml(_trigger.Table.Schema.Name) + " . ";
 
                     if (FilterPreferences.ShowTablesPage)
-                        row += "<a href=\"http://index." + RootDatabase.Name + "." + _trigger.Table.Schema.Name + ".table." + _trigger.Table.Name + ".html\">" + ScrubHtml(_trigger.Table.Name) + "</a> . ";
+                        row += "<a href=\"http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + "." + _trigger.Table.Schema.Name + ".table." + _trigger.Table.Name + ".html") + "\">" + ScrubHtml(_trigger.Table.Name) + "</a> . ";
                     else
                         row += ScrubHtml(_trigger.Table.Name) + " . ";
 
-                    row += _trigger.Name + "</h2>";
+                    row += ScrubHtml(_trigger.Name) + "</h2>";
 
                     AddBodyLine(row);
                 }
                 else if (_trigger.View != null)
                 {
                     row = "<h2 id=\"topNav\">Location: <a href=\"http://index.html\">" + RootServer.Name + "</a> . ";
-                    row += "<a href=\"http://index." + RootDatabase.Name + ".html\">" + ScrubHtml(RootDatabase.Name) + "</a> . ";
+                    row += "<a href=\"http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + ".html") + "\">" + ScrubHtml(RootDatabase.Name) + "</a> . ";
 
                     if (FilterPreferences.ShowSchemasPage)
-                        row += "<a href=\"http://index." + RootDatabase.Name + ".schemas.html\">" + ScrubHtml(_trigger.View.Schema.Name) + "</a> . ";
+                        row += "<a href=\"http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + ".schemas.html") + "\">" + ScrubHtml(_trigger.View.Schema.Name) + "</a> . ";
                     else
                         row += ScrubHtml(_trigger.View.Schema.Name) + " . ";
 
                     if (FilterPreferences.ShowViewsPage)
-                        row += "<a href=\"http://index." + RootDatabase.Name + "." + _trigger.View.Schema.Name + ".table." + _trigger.View.Name + ".html\">" + ScrubHtml(_trigger.View.Name) + "</a> . ";
+                        row += "<a href=\"http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + "." + _trigger.View.Schema.Name + ".view." + _trigger.View.Name + ".html") + "\">" + ScrubHtml(_trigger.View.Name) + "</a> . ";
                     else
                         row += ScrubHtml(_trigger.View.Name) + " . ";
 
-                    row += _trigger.Name + "</h2>";
+                    row += ScrubHtml(_trigger.Name) + "</h2>";
 
                     AddBodyLine(row);
                 }
@@ -137,7 +138,7 @@ namespace GarnoNix.Scribe.Business.Html
                 AddBodyLine("<tr class=\"oddRow\"><td>Insert</td><td>" + _trigger.IsInsert.ToString() + "</td></tr>");
                 AddBodyLine("<tr class=\"evenRow\"><td>Update</td><td>" + _trigger.IsUpdate.ToString() + "</td></tr>");
                 AddBodyLine("<tr class=\"oddRow\"><td>Delete</td><td>" + _trigger.IsDelete.ToString() + "</td></tr>");
-                AddBodyLine("<tr class=\"evenRow\"><td>Instead</td><td>" + _trigger.IsInsert.ToString() + "</td></tr>");
+                AddBodyLine("<tr class=\"evenRow\"><td>Instead</td><td>" + _trigger.IsInsteadOfTrigger.ToString() + "</td></tr>");
                 AddBodyLine("<tr class=\"oddRow\"><td>Is System Object</td><td>" + _trigger.IsMicrosoftShipped.ToString() + "</td></tr>");
                 row = "<tr class=\"evenRow\"><td>Is Enabled</td><td>";
                 // The page reports enabled, so the stored IsDisabled flag is inverted.

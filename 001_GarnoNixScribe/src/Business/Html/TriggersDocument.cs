@@ -219,7 +219,7 @@ namespace GarnoNix.Scribe.Business.Html
 					//check if its neccessary to create link to view page
 					if (FilterPreferences.ShowViewsPage)
 					{
-                        newLine += "<a href=\"http://" + WebUtility.HtmlEncode("index." + this.RootDatabase.Name + "." + trigger.View.Schema.Name + ".table." + trigger.View.Name + ".html") + "\">" + this.ScrubHtml(trigger.View.Schema.Name) + "." + this.ScrubHtml(trigger.View.Name) + "</a>";
+                        newLine += "<a href=\"http://" + WebUtility.HtmlEncode("index." + this.RootDatabase.Name + "." + trigger.View.Schema.Name + ".view." + trigger.View.Name + ".html") + "\">" + this.ScrubHtml(trigger.View.Schema.Name) + "." + this.ScrubHtml(trigger.View.Name) + "</a>";
 					}
 					else
 					{

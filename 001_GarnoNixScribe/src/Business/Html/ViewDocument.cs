@@ -2,6 +2,7 @@ using GarnoNix.SqlServer;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 
 namespace GarnoNix.Scribe.Business.Html
 {
@@ -58,12 +59,12 @@ namespace GarnoNix.Scribe.Business.Html
                 //------------------------
 
                 html = "<h2 id=\"topNav\">Location: <a href=\"http://index.html\">" + RootServer.Name + "</a> . ";
-                html += "<a href=\"http://index." + RootDatabase.Name + ".html\">" + ScrubHtml(RootDatabase.Name) + "</a> . ";
+                html += "<a href=\"http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + ".html") + "\">" + ScrubHtml(RootDatabase.Name) + "</a> . ";
 
                 // When the schemas page is switched off, the schema name appears as plain text
                 // instead of a link.
                 if (FilterPreferences.ShowSchemasPage)
-                    html += "<a href=\"http://index." + RootDatabase.Name + ".schemas.html\">" + ScrubHtml(_view.Schema.Name) + "</a> . ";
+                    html += "<a href=\"http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + ".schemas.html") + "\">" + ScrubHtml(_view.Schema.Name) + "</a> . ";
                 else
                     html += ScrubHtml(_view.Schema.Name) + " . ";
 
@@ -129,7 +130,7 @@ namespace GarnoNix.Scribe.Business.Html
                     tableRow += "<td>" + ScrubHtml(column.Name) + "</td>";
                     tableRow += "<td>" + ScrubHtml(DisplayColumn(column)) + "</td>";
                     tableRow += "<td>" + column.IsNullable.ToString() + "</td>";
-                    tableRow += "<td>" + column.IsPrimaryKey + "</td>";                    
+                    tableRow += "<td>" + column.IsIdentity + "</td>";                    
                     tableRow += "</tr>";
 
                     AddBodyLine(tableRow);
@@ -164,7 +165,7 @@ namespace GarnoNix.Scribe.Business.Html
                     // the trigger name. For example:
                     // "index.Sales.dbo.Orders.trigger.trAudit.html".
                     if (FilterPreferences.ShowTriggersPage)
-                        tableRow += "<td><a href=\"http://index." + RootDatabase.Name + "." + scriptTrigger.View.Schema.Name + "." + scriptTrigger.View.Name + ".trigger." + scriptTrigger.Name + ".html\">" + ScrubHtml(scriptTrigger.Name) + "</a></td>";
+                        tableRow += "<td><a href=\"http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + "." + scriptTrigger.View.Schema.Name + "." + scriptTrigger.View.Name + ".trigger." + scriptTrigger.Name + ".html") + "\">" + ScrubHtml(scriptTrigger.Name) + "</a></td>";
                     else
                         tableRow += "<td>" + ScrubHtml(scriptTrigger.Name) + "</td>";
 
@@ -197,7 +198,7 @@ namespace GarnoNix.Scribe.Business.Html
                     // This follows the same naming as the trigger links, with "index" in place of
                     // "trigger", and is linked only when the indexes page is shown.
                     if (FilterPreferences.ShowIndexesPage)
-                        tableRow += "<td><a href=\"http://index." + RootDatabase.Name + "." + index.View.Schema.Name + "." + index.View.Name + ".index." + index.Name + ".html\">" + ScrubHtml(index.Name) + "</a></td>";
+                        tableRow += "<td><a href=\"http://" + WebUtility.HtmlEncode("index." + RootDatabase.Name + "." + index.View.Schema.Name + "." + index.View.Name + ".index." + index.Name + ".html") + "\">" + ScrubHtml(index.Name) + "</a></td>";
                     else
                         tableRow += "<td>" + ScrubHtml(index.Name) + "</td>";
 

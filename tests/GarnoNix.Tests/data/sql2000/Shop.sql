@@ -43,7 +43,8 @@ INSERT INTO syscomments VALUES
  (1003, 0, 1, 0, 2, 0, 0, 0, '(0)'), (1004, 0, 1, 0, 2, 0, 0, 0, '([Price] >= 0)'),
  (1008, 0, 1, 0, 2, 0, 0, 0, replace('CREATE TRIGGER sales.trOrders ON sales.Orders FOR DELETE
 AS
-    RAISERROR(''Orders are kept'', 16, 1)
+', char(10), char(13, 10))),
+ (1008, 0, 2, 0, 2, 0, 0, 0, replace('    RAISERROR(''Orders are kept'', 16, 1)
 ', char(10), char(13, 10))),
  (1009, 0, 1, 0, 2, 0, 0, 0, replace('CREATE VIEW dbo.vProducts
 AS
@@ -51,24 +52,24 @@ SELECT Code, Price FROM dbo.Product
 ', char(10), char(13, 10))),
  (1010, 1, 1, 0, 2, 0, 0, 0, replace('CREATE PROCEDURE dbo.ListProducts @MinPrice money
 AS
-    SELECT * FROM dbo.Product WHERE Price >= @MinPrice
-', char(10), char(13, 10))),
+    SELECT * FROM dbo.Product ', char(10), char(13, 10))),
+ (1010, 1, 2, 0, 2, 0, 0, 0, 'WHERE Price >= @MinPrice'),
  (1011, 0, 1, 0, 2, 0, 0, 0, replace('CREATE FUNCTION dbo.PriceWithTax (@Price money) RETURNS money
 AS
 BEGIN
     RETURN @Price * 1.2
-END
-', char(10), char(13, 10)));
+END', char(10), char(13, 10)));
 
 CREATE TABLE syscolumns (name sysname, id int, xtype tinyint, xusertype smallint, length smallint, xprec tinyint, xscale tinyint,
  colid smallint, cdefault int, number smallint, colorder smallint, status tinyint, iscomputed int, isoutparam int, isnullable int, collation sysname);
 INSERT INTO syscolumns VALUES
- ('ProductId', 1001, 56, 56, 4, 10, 0, 1, 0, 0, 1, 128, 0, 0, 0, NULL),
+ ('ProductId', 1001, 56, 56, 4, 10, 0, 1, 0, 0, 1, 0, 0, 0, 0, NULL),
  ('Code', 1001, 167, 257, 10, 0, 0, 2, 0, 0, 2, 8, 0, 0, 1, 'SQL_Latin1_General_CP1_CI_AS'),
  ('Price', 1001, 60, 60, 8, 19, 4, 3, 1003, 0, 3, 0, 0, 0, 0, NULL),
  ('OrderId', 1005, 56, 56, 4, 10, 0, 1, 0, 0, 1, 128, 0, 0, 0, NULL),
  ('ProductId', 1005, 56, 56, 4, 10, 0, 2, 0, 0, 2, 0, 0, 0, 0, NULL),
  ('Quantity', 1005, 52, 52, 2, 5, 0, 3, 0, 0, 3, 0, 0, 0, 1, NULL),
+ ('Code', 1005, 167, 257, 10, 0, 0, 4, 0, 0, 4, 8, 0, 0, 0, 'SQL_Latin1_General_CP1_CI_AS'),
  ('Code', 1009, 167, 257, 10, 0, 0, 1, 0, 0, 1, 8, 0, 0, 1, 'SQL_Latin1_General_CP1_CI_AS'),
  ('Price', 1009, 60, 60, 8, 19, 4, 2, 0, 0, 2, 0, 0, 0, 0, NULL),
  ('@MinPrice', 1010, 60, 60, 8, 19, 4, 1, 0, 1, 1, 0, 0, 0, 1, NULL),
@@ -83,10 +84,10 @@ INSERT INTO sysindexes VALUES
  (1012, 0, 0, 1, 2, 2, 3, 'dtproperties', 3);
 
 CREATE TABLE sysindexkeys (id int, indid smallint, colid smallint, keyno smallint);
-INSERT INTO sysindexkeys VALUES (1001, 1, 1, 1), (1005, 1, 2, 1), (1005, 2, 1, 1);
+INSERT INTO sysindexkeys VALUES (1001, 1, 1, 1), (1001, 1, 2, 2), (1005, 1, 2, 1), (1005, 2, 1, 1);
 
 CREATE TABLE sysforeignkeys (constid int, fkeyid int, rkeyid int, fkey smallint, rkey smallint, keyno smallint);
-INSERT INTO sysforeignkeys VALUES (1007, 1005, 1001, 2, 1, 1);
+INSERT INTO sysforeignkeys VALUES (1007, 1005, 1001, 2, 1, 1), (1007, 1005, 1001, 4, 2, 2);
 
 CREATE TABLE sysfiles (fileid smallint, groupid smallint, size int, maxsize int, growth int, status int, name nchar(128), filename nchar(260));
 INSERT INTO sysfiles VALUES (1, 1, 160, -1, 10, 2, 'Shop_Data', 'C:\MSSQL\Data\Shop.mdf'), (2, 0, 64, -1, 10, 66, 'Shop_Log', 'C:\MSSQL\Data\Shop_log.ldf');
@@ -97,7 +98,7 @@ INSERT INTO objectproperty VALUES (1001, 'IsMSShipped', 0), (1005, 'IsMSShipped'
 CREATE TABLE indexproperty (id int, indexname sysname, property sysname, value int);
 INSERT INTO indexproperty VALUES (1001, '_WA_Sys_00000002_0F975522', 'IsStatistics', 1);
 CREATE TABLE indexkey_property (id int, indid smallint, colid smallint, property sysname, value int);
-INSERT INTO indexkey_property VALUES (1005, 1, 2, 'IsDescending', 1);
+INSERT INTO indexkey_property VALUES (1005, 1, 2, 'IsDescending', 1), (1005, 2, 1, 'IsDescending', 1);
 
 CREATE TABLE extendedproperty (level0type varchar(128), level0name sysname, level1type varchar(128), level1name sysname,
  level2type varchar(128), level2name sysname, name sysname, value sql_variant);

@@ -8,5 +8,5 @@ dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServerStandIn.dll 14330 stubs/SqlSer
 standin=$!
 trap 'kill $standin' EXIT
 until grep -q listening standin.log; do sleep 0.2; done
-cd 001_GarnoNixScribe/bin/Debug/net48
+cd GarnoNix.Scribe/bin/Debug/net48
 MONO_IOMAP=all mono GarnoNix.Scribe.exe

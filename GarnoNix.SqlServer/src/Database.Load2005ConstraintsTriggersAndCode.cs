@@ -8,8 +8,8 @@ namespace GarnoNix.SqlServer
 	{
 		private void Load2005_CheckConstraints()
 		{
-			string sb = "select * from sys.check_constraints";
-			var reader = Server.GetDataReader(sb);
+			string sql = "select * from sys.check_constraints";
+			var reader = Server.GetDataReader(sql);
 			while (reader.Read())
 			{
 				// A column matches only by schema, parent table and column id. Table-level
@@ -62,8 +62,8 @@ namespace GarnoNix.SqlServer
 
 		private void Load2005_Parameters()
 		{
-			string sb = "select * from sys.parameters";
-			var reader = Server.GetDataReader(sb);
+			string sql = "select * from sys.parameters";
+			var reader = Server.GetDataReader(sql);
 			while (reader.Read())
 			{
 				// The procedure is looked up first, and the function only when no procedure
@@ -121,7 +121,7 @@ namespace GarnoNix.SqlServer
 
 		private void Load2005_Triggers()
 		{
-			string sb = @"select 
+			string sql = @"select 
 	                            st.parent_class, st.parent_id, st.name, st.object_id, st.type,
                                 st.create_date, st.modify_date, st.is_ms_shipped, 
                                 st.is_disabled, st.is_instead_of_trigger,
@@ -136,7 +136,7 @@ namespace GarnoNix.SqlServer
                             LEFT OUTER JOIN sys.sql_modules AS smtr ON smtr.object_id = st.object_id
                             LEFT OUTER JOIN sys.system_sql_modules AS ssmtr ON ssmtr.object_id = st.object_id
                             ";
-			var reader = Server.GetDataReader(sb);
+			var reader = Server.GetDataReader(sql);
 			while (reader.Read())
 			{
 				Trigger trigger = null;
@@ -198,26 +198,26 @@ namespace GarnoNix.SqlServer
 
 		private void Load2005_DatabaseSize()
 		{
-			string sb = "sp_spaceused";
-			var reader = Server.GetDataReader(sb);
+			string sql = "sp_spaceused";
+			var reader = Server.GetDataReader(sql);
 
 			// Without arguments sp_spaceused returns two result sets. The data, index_size and
 			// unused columns are in the second one.
 			reader.NextResult();
 			while (reader.Read())
 			{
-				var dataS = Convert.ToString(reader["data"]);
-				var indexS = Convert.ToString(reader["index_size"]);
+				var dataSize = Convert.ToString(reader["data"]);
+				var indexSize = Convert.ToString(reader["index_size"]);
 				var unused = Convert.ToString(reader["unused"]);
 
 				// These values come as text with a " KB" suffix, e.g. "1234 KB" becomes "1234".
 				// The stored sizes are therefore in kilobytes.
-				dataS = dataS.Substring(0, dataS.Length - 3);
-				indexS = indexS.Substring(0, indexS.Length - 3);
+				dataSize = dataSize.Substring(0, dataSize.Length - 3);
+				indexSize = indexSize.Substring(0, indexSize.Length - 3);
 				unused = unused.Substring(0, unused.Length - 3);
 
-				DataSpaceUsed = Convert.ToInt64(dataS);
-				IndexSpaceUsed = Convert.ToInt64(indexS);
+				DataSpaceUsed = Convert.ToInt64(dataSize);
+				IndexSpaceUsed = Convert.ToInt64(indexSize);
 				DataSpaceAvailable = Convert.ToInt64(unused);
 			}
 
@@ -232,24 +232,24 @@ namespace GarnoNix.SqlServer
 				// Closing brackets are doubled inside the brackets, then quotes are doubled for
 				// the string literal. For example, schema dbo and table a]b give [dbo].[a]]b].
 				var objectName = "[" + table.Schema.Name.Replace("]", "]]") + "].[" + table.Name.Replace("]", "]]") + "]";
-				var sb = "sp_spaceused '" + objectName.Replace("'", "''") + "'";
-				var reader = Server.GetDataReader(sb);
+				var sql = "sp_spaceused '" + objectName.Replace("'", "''") + "'";
+				var reader = Server.GetDataReader(sql);
 				while (reader.Read())
 				{
 					// sp_spaceused on one object returns a single row, so these assignments run
 					// once per table.
 					table.RowCount = Convert.ToInt64(reader["rows"]);
 
-					var dataS = Convert.ToString(reader["data"]);
-					var indexS = Convert.ToString(reader["index_size"]);
+					var dataSize = Convert.ToString(reader["data"]);
+					var indexSize = Convert.ToString(reader["index_size"]);
 					var unused = Convert.ToString(reader["unused"]);
 
-					dataS = dataS.Substring(0, dataS.Length - 3);
-					indexS = indexS.Substring(0, indexS.Length - 3);
+					dataSize = dataSize.Substring(0, dataSize.Length - 3);
+					indexSize = indexSize.Substring(0, indexSize.Length - 3);
 					unused = unused.Substring(0, unused.Length - 3);
 
-					table.DataSpaceUsed = Convert.ToInt64(dataS);
-					table.IndexSpaceUsed = Convert.ToInt64(indexS);
+					table.DataSpaceUsed = Convert.ToInt64(dataSize);
+					table.IndexSpaceUsed = Convert.ToInt64(indexSize);
 					table.DataSpaceAvailable = Convert.ToInt64(unused);
 				}
 
@@ -259,7 +259,7 @@ namespace GarnoNix.SqlServer
 		
 		private void Load2005_StoredProceduresCode()
 		{
-			string sb = @"
+			string sql = @"
                         select * from sys.syscomments
                         where id in (select object_id from sys.objects where type = 'P')
                         order by id, colid
@@ -273,7 +273,7 @@ namespace GarnoNix.SqlServer
 				sp.DDL = "";
 			}
 
-			var reader = Server.GetDataReader(sb);
+			var reader = Server.GetDataReader(sql);
 			while (reader.Read())
 			{
 				// Single throws unless the id matches exactly one loaded procedure.
@@ -289,7 +289,7 @@ namespace GarnoNix.SqlServer
 
 		private void Load2005_FunctionsCode()
 		{
-			string sb = @"
+			string sql = @"
                         select * from sys.syscomments
                         where id in (select object_id from sys.objects where type in ('FN', 'TF'))
                         order by id, colid
@@ -300,7 +300,7 @@ namespace GarnoNix.SqlServer
 				func.DDL = "";
 			}
 
-			var reader = Server.GetDataReader(sb);
+			var reader = Server.GetDataReader(sql);
 			while (reader.Read())
 			{
 				var function = _schemas.SelectMany(schema => schema.Functions, (schema, func) => new { schema = schema, func = func }).
@@ -318,7 +318,7 @@ namespace GarnoNix.SqlServer
 
 		private void Load2005_ViewsCode()
 		{
-			string sb = @"
+			string sql = @"
                         select * from sys.syscomments
                         where id in (select object_id from sys.objects where type = 'V')
                         order by id, colid
@@ -329,7 +329,7 @@ namespace GarnoNix.SqlServer
 				view.DDL = "";
 			}
 
-			var reader = Server.GetDataReader(sb);
+			var reader = Server.GetDataReader(sql);
 			while (reader.Read())
 			{
 				var matchingView = _schemas.SelectMany(schema => schema.Views, (schema, view) => new { schema = schema, view = view }).

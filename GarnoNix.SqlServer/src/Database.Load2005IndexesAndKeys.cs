@@ -101,24 +101,24 @@ namespace GarnoNix.SqlServer
 
                 if (parentIndex != null)
                 {
-                    var tempindexcol = new IndexColumn(parentIndex);
-                    tempindexcol.IsDescending = Convert.ToBoolean(reader["is_descending_key"]);
-                    tempindexcol.IsIncluded = Convert.ToBoolean(reader["is_included_column"]);
+                    var indexColumn = new IndexColumn(parentIndex);
+                    indexColumn.IsDescending = Convert.ToBoolean(reader["is_descending_key"]);
+                    indexColumn.IsIncluded = Convert.ToBoolean(reader["is_included_column"]);
                     // For included columns, key_ordinal is 0, so Order alone does not separate
                     // them from key columns.
-                    tempindexcol.Order = Convert.ToInt32(reader["key_ordinal"]);
+                    indexColumn.Order = Convert.ToInt32(reader["key_ordinal"]);
                     // A null Table means the index was attached to a view, so the column is looked
                     // up on that view.
                     if (parentIndex.Table != null)
-                        tempindexcol.Column = Schemas.SelectMany(schema => schema.Tables, (schema, table) => new { schema, table }).Where(t => t.table.Id == Convert.ToInt32(reader["object_id"])).SelectMany(t => t.table.Columns, (t, column) => new { t, column }).Where(t => t.column.Id == Convert.ToInt32(reader["column_id"])).Select(t => t.column).SingleOrDefault();
+                        indexColumn.Column = Schemas.SelectMany(schema => schema.Tables, (schema, table) => new { schema, table }).Where(t => t.table.Id == Convert.ToInt32(reader["object_id"])).SelectMany(t => t.table.Columns, (t, column) => new { t, column }).Where(t => t.column.Id == Convert.ToInt32(reader["column_id"])).Select(t => t.column).SingleOrDefault();
                     else
-                        tempindexcol.Column = Schemas.SelectMany(schema => schema.Views, (schema, view) => new { schema, view }).Where(t => t.view.Id == Convert.ToInt32(reader["object_id"])).SelectMany(t => t.view.Columns, (t, column) => new { t, column }).Where(t => t.column.Id == Convert.ToInt32(reader["column_id"])).Select(t => t.column).SingleOrDefault();
+                        indexColumn.Column = Schemas.SelectMany(schema => schema.Views, (schema, view) => new { schema, view }).Where(t => t.view.Id == Convert.ToInt32(reader["object_id"])).SelectMany(t => t.view.Columns, (t, column) => new { t, column }).Where(t => t.column.Id == Convert.ToInt32(reader["column_id"])).Select(t => t.column).SingleOrDefault();
 
                     // A column that cannot be resolved is not added, so an index can end up with
                     // fewer columns than the catalog lists.
-                    if (tempindexcol.Column != null)
+                    if (indexColumn.Column != null)
                     {
-                        parentIndex.AddColumn(tempindexcol);
+                        parentIndex.AddColumn(indexColumn);
                     }
                 }
             }
@@ -207,12 +207,12 @@ namespace GarnoNix.SqlServer
                     var parentColumn = Schemas.SelectMany(schema => schema.Tables, (schema, table) => new { schema, table }).Where(t => t.table.Id == Convert.ToInt32(reader["parent_object_id"])).SelectMany(t => t.table.Columns, (t, column) => new { t, column }).Where(t => t.column.Id == Convert.ToInt32(reader["parent_column_id"])).Select(t => t.column).SingleOrDefault();
                     // The referenced side is looked up among tables only, using
                     // referenced_object_id and referenced_column_id.
-                    var column2 = Schemas.SelectMany(schema => schema.Tables, (schema, table) => new { schema, table }).Where(t => t.table.Id == Convert.ToInt32(reader["referenced_object_id"])).SelectMany(t => t.table.Columns, (t, column) => new { t, column }).Where(t => t.column.Id == Convert.ToInt32(reader["referenced_column_id"])).Select(t => t.column).SingleOrDefault();
+                    var referencedColumn = Schemas.SelectMany(schema => schema.Tables, (schema, table) => new { schema, table }).Where(t => t.table.Id == Convert.ToInt32(reader["referenced_object_id"])).SelectMany(t => t.table.Columns, (t, column) => new { t, column }).Where(t => t.column.Id == Convert.ToInt32(reader["referenced_column_id"])).Select(t => t.column).SingleOrDefault();
 
                     parentColumn.IsForeignKey = true;
                     // Each row adds one column pair, so a multi-column key gets one pair per row.
                     // The query has no ORDER BY, so the pairs keep the order in which rows arrive.
-                    foreignkey.AddColumns(new ForeignKeyColumns(parentColumn, column2));
+                    foreignkey.AddColumns(new ForeignKeyColumns(parentColumn, referencedColumn));
                 }
             }
             reader.Close();

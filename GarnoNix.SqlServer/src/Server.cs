@@ -12,7 +12,7 @@ namespace GarnoNix.SqlServer {
 	/// at once.
 	/// </summary>
 	public sealed class Server {
-		private SqlConnection _SqlConnection = new SqlConnection();
+		private SqlConnection _sqlConnection = new SqlConnection();
 		/// <summary>
 		/// Set only during SaveToXml. The Write methods assume it points at an open writer.
 		/// </summary>
@@ -775,8 +775,8 @@ namespace GarnoNix.SqlServer {
 		}
 
 		public void Disconnect() {
-			if (_SqlConnection.State == System.Data.ConnectionState.Open) {
-				_SqlConnection.Close();
+			if (_sqlConnection.State == System.Data.ConnectionState.Open) {
+				_sqlConnection.Close();
 			}
 		}
 
@@ -785,8 +785,8 @@ namespace GarnoNix.SqlServer {
 		/// nor the database list.
 		/// </summary>
 		public void ResetConnection() {
-			if (_SqlConnection.State == System.Data.ConnectionState.Open) {
-				_SqlConnection.Close();
+			if (_sqlConnection.State == System.Data.ConnectionState.Open) {
+				_sqlConnection.Close();
 			}
 			OpenConnection();
 		}
@@ -821,7 +821,7 @@ namespace GarnoNix.SqlServer {
 			// This needs an open connection. It changes the database for later commands on this
 			// connection only. The builder is untouched, so a reopen returns to its
 			// InitialCatalog.
-			_SqlConnection.ChangeDatabase(databaseName);
+			_sqlConnection.ChangeDatabase(databaseName);
 		}
 
 		/// <summary>
@@ -829,15 +829,15 @@ namespace GarnoNix.SqlServer {
 		/// the shared connection.
 		/// </summary>
 		internal SqlDataReader GetDataReader(string sql) {
-			SqlCommand cmd = new SqlCommand(sql, this._SqlConnection);
+			SqlCommand cmd = new SqlCommand(sql, this._sqlConnection);
 			return cmd.ExecuteReader();
 		}
 
 		/// <summary>
 		/// Returns the first column of the first row, or null when the query returns no rows.
 		/// </summary>
-		internal object GetScaler(string sql) {
-			SqlCommand cmd = new SqlCommand(sql, this._SqlConnection);
+		internal object GetScalar(string sql) {
+			SqlCommand cmd = new SqlCommand(sql, this._sqlConnection);
 			return cmd.ExecuteScalar();
 		}
 
@@ -874,20 +874,20 @@ namespace GarnoNix.SqlServer {
 			
 			// ConnectionString cannot be assigned while the connection is open, so the connection
 			// is closed first.
-			if (_SqlConnection.State == System.Data.ConnectionState.Open) {
-				this._SqlConnection.Close();
+			if (_sqlConnection.State == System.Data.ConnectionState.Open) {
+				this._sqlConnection.Close();
 			}
 			
 			// The builder is read on every open, so changes made through DefaultDatabase or
 			// ConnectionStringBuilder apply only from the next OpenConnection.
-			_SqlConnection.ConnectionString = _sqlConnectionStringBuilder.ConnectionString;
-			_SqlConnection.Open();
+			_sqlConnection.ConnectionString = _sqlConnectionStringBuilder.ConnectionString;
+			_sqlConnection.Open();
 
 			//Determine version and edition
 			string sql = "SELECT SERVERPROPERTY('productversion')";
 			// Every version check in this class reads this string, e.g. "9.00.1399.06". It is
 			// refreshed on each open.
-			Version = ((string)this.GetScaler(sql));
+			Version = ((string)this.GetScalar(sql));
 
 		}
 

@@ -1,4 +1,3 @@
-using System;
 using System.Windows.Forms;
 
 namespace GarnoNix.Scribe.UI
@@ -11,7 +10,7 @@ namespace GarnoNix.Scribe.UI
             {
                 // The image index is the numeric value of the TreeViewImage member, so the enum
                 // order must match the order of images in the tree's image list.
-                this.ImageIndex = (int)Enum.Parse(typeof(TreeViewImage), value.ToString());
+                this.ImageIndex = (int)value;
                 // Uses the same image when the node is selected, so the icon does not change on
                 // selection.
                 this.SelectedImageIndex = this.ImageIndex;
@@ -25,12 +24,12 @@ namespace GarnoNix.Scribe.UI
         {
             if (shouldDocument)
             {
-                this.ImageIndex = (int)Enum.Parse(typeof(TreeViewImage), TreeViewImage.CheckedBox.ToString());
+                this.ImageIndex = (int)TreeViewImage.CheckedBox;
                 this.SelectedImageIndex = this.ImageIndex;
             }
             else
             {
-                this.ImageIndex = (int)Enum.Parse(typeof(TreeViewImage), TreeViewImage.UncheckedBox.ToString());
+                this.ImageIndex = (int)TreeViewImage.UncheckedBox;
                 this.SelectedImageIndex = this.ImageIndex;
             }
         }

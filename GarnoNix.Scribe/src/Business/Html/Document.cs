@@ -722,8 +722,6 @@ namespace GarnoNix.Scribe.Business.Html
 
         private void LoadCss()
         {
-            string cssTemp = "";
-
             // The colour preferences are hex digits without "#", since "#" is added here.
             _mainCss.Append("      * { font-family:sans-serif; color: #" + ColorPreferences.DefaultHexString + ";}" + EOL);
             _mainCss.Append("      #topNav { font-size: 14px; }" + EOL);
@@ -742,8 +740,7 @@ namespace GarnoNix.Scribe.Business.Html
             _mainCss.Append("      #mainBody table { color: #" + ColorPreferences.DefaultHexString + "; border-collapse: collapse; border-style: solid; border-width: 1px; border-color: black; width: 100%}" + EOL);
             _mainCss.Append("      #mainBody th {color: white; background-color: #" + ColorPreferences.DefaultHexString + "; text-align: left;}" + EOL);
             _mainCss.Append("      #mainBody td, th { border-style: solid; border-width: 1px; border-color: black; padding-left:5px; padding-right:5px;}" + EOL);
-            cssTemp = "      #mainBody *.evenRow { background-color:#" + ColorPreferences.EvenRowHexString + ";}";
-            _mainCss.Append(cssTemp + EOL);
+            _mainCss.Append("      #mainBody *.evenRow { background-color:#" + ColorPreferences.EvenRowHexString + ";}" + EOL);
             _mainCss.Append(EOL);
             _mainCss.Append("      #footerDiv { font-size: 14px;}" + EOL);
             _mainCss.Append("      #footerDiv { text-align: center; padding-top: 10px;}" + EOL);

@@ -129,8 +129,7 @@ namespace GarnoNix.Scribe.Business.Html
 				AddBodyLine(@"<div id=""columnsDiv"">");
 				AddBodyLine("<table>");
 				AddBodyLine("<tr><th>Name</th><th>Type</th><th>Allow Nulls</th><th>Is Primary Key</th><th>Is Foreign Key</th><th>Default</th><th>Description</th></tr>");
-				string temp2 = @"<colgroup><col class=""nameColumn"" /><col class=""typeColumn"" /><col class=""allowNullsColumn"" /><col class=""identityColumn"" /><col class=""isForeignKeyColumn"" /><col class=""defaultColumn"" /><col class=""descriptionColumn"" /></colgroup>";
-				AddBodyLine(temp2);
+				AddBodyLine(@"<colgroup><col class=""nameColumn"" /><col class=""typeColumn"" /><col class=""allowNullsColumn"" /><col class=""identityColumn"" /><col class=""isForeignKeyColumn"" /><col class=""defaultColumn"" /><col class=""descriptionColumn"" /></colgroup>");
 				evenRow = true;
 				// In the column, trigger, index, key, check constraint and extended property rows,
 				// odd rows get no class. The properties table and the DDL use an explicit oddRow
@@ -370,20 +369,20 @@ namespace GarnoNix.Scribe.Business.Html
 				evenRow = true;
 				// ColorizeDDL returns one HTML line per DDL line, and each line becomes one table
 				// row.
-				List<string> temp4 = ColorizeDDL(_table.GetDDLTokens());
-				foreach (string line in temp4)
+				List<string> ddlLines = ColorizeDDL(_table.GetDDLTokens());
+				foreach (string line in ddlLines)
 				{
-					string temp5 = "";
+					string ddlLine = "";
 					// Blank DDL lines become a non-breaking space so the row keeps its height and
 					// the spacing of the script is kept.
 					if (line == "")
-						temp5 = "&nbsp;";
+						ddlLine = "&nbsp;";
 					else
-						temp5 = line;
+						ddlLine = line;
 					if (evenRow)
-						AddBodyLine("<tr class=\"evenRow\"><td>" + temp5 + "</td></tr>");
+						AddBodyLine("<tr class=\"evenRow\"><td>" + ddlLine + "</td></tr>");
 					else
-						AddBodyLine("<tr class=\"oddRow\"><td>" + temp5 + "</td></tr>");
+						AddBodyLine("<tr class=\"oddRow\"><td>" + ddlLine + "</td></tr>");
 					evenRow = !evenRow;
 				}
 				AddBodyLine("</table>");

@@ -109,26 +109,22 @@ namespace GarnoNix.Scribe.Business.Html
                         // appears as plain text.
                         if (FilterPreferences.ShowTablesPage)
                         {
-                            string columnLine1 = "<a href=\"" + WebUtility.HtmlEncode("http://index." + RootDatabase.Name + "." + columnsForDisplay[i].Table.Schema.Name + ".table." + columnsForDisplay[i].Table.Name + ".html") + "\">" + ScrubHtml(columnsForDisplay[i].Table.Schema.Name) + "." + ScrubHtml(columnsForDisplay[i].Table.Name) + "</a>,  ";
-                            rowLine.Append(columnLine1);
+                            rowLine.Append("<a href=\"" + WebUtility.HtmlEncode("http://index." + RootDatabase.Name + "." + columnsForDisplay[i].Table.Schema.Name + ".table." + columnsForDisplay[i].Table.Name + ".html") + "\">" + ScrubHtml(columnsForDisplay[i].Table.Schema.Name) + "." + ScrubHtml(columnsForDisplay[i].Table.Name) + "</a>,  ");
                         }
                         else
                         {
-                            string columnLine2 = ScrubHtml(columnsForDisplay[i].Table.Schema.Name) + "." + ScrubHtml(columnsForDisplay[i].Table.Name) + ",  ";
-                            rowLine.Append(columnLine2);
+                            rowLine.Append(ScrubHtml(columnsForDisplay[i].Table.Schema.Name) + "." + ScrubHtml(columnsForDisplay[i].Table.Name) + ",  ");
                         }
                     }
                     else
                     {
                         if (FilterPreferences.ShowViewsPage)
                         {
-                            string columnLine1 = "<a href=\"" + WebUtility.HtmlEncode("http://index." + RootDatabase.Name + "." + columnsForDisplay[i].View.Schema.Name + ".view." + columnsForDisplay[i].View.Name + ".html") + "\">" + ScrubHtml(columnsForDisplay[i].View.Schema.Name) + "." + ScrubHtml(columnsForDisplay[i].View.Name) + "</a>,  ";
-                            rowLine.Append(columnLine1);
+                            rowLine.Append("<a href=\"" + WebUtility.HtmlEncode("http://index." + RootDatabase.Name + "." + columnsForDisplay[i].View.Schema.Name + ".view." + columnsForDisplay[i].View.Name + ".html") + "\">" + ScrubHtml(columnsForDisplay[i].View.Schema.Name) + "." + ScrubHtml(columnsForDisplay[i].View.Name) + "</a>,  ");
                         }
                         else
                         {
-                            string columnLine2 = ScrubHtml(columnsForDisplay[i].View.Schema.Name) + "." + ScrubHtml(columnsForDisplay[i].View.Name) + ",  ";
-                            rowLine.Append(columnLine2);
+                            rowLine.Append(ScrubHtml(columnsForDisplay[i].View.Schema.Name) + "." + ScrubHtml(columnsForDisplay[i].View.Name) + ",  ");
                         }
                     }
 
